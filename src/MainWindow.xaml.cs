@@ -3083,7 +3083,7 @@ namespace OffLineStation
                     {
                         ScrollViewerAlarmLog.ScrollToEnd();
                     }));
-                }), context);
+                }));
             }
 
         }
