@@ -1,5 +1,7 @@
-using System;
 using System.Collections.Generic;
+using System.Linq;
+using Dapper;
+using RALDATIA_SmartM.Commons;
 using RALDATIA_SmartM.DbModels.Models;
 using RALDATIA_SmartM.IServices.Mes;
 
@@ -10,14 +12,26 @@ namespace RALDATIA_SmartM.Services.Mes
     /// </summary>
     public class SCADAServices : ISCADAServices
     {
+        /// <summary>
+        /// All WIP rows.
+        /// </summary>
         public List<tblWipData> GetWipDatas()
         {
-            throw new NotImplementedException();
+            using (var connection = Db.Open("OrderDb", Common.SqlOrderConnStr))
+            {
+                return connection.Query<tblWipData>("SELECT EngineNumber FROM tblWipData").ToList();
+            }
         }
 
+        /// <summary>
+        /// Deletes the given WIP rows by engine number.
+        /// </summary>
         public void DeleteWipData(List<tblWipData> wipDatas)
         {
-            throw new NotImplementedException();
+            using (var connection = Db.Open("OrderDb", Common.SqlOrderConnStr))
+            {
+                connection.Execute("DELETE FROM tblWipData WHERE EngineNumber = @EngineNumber", wipDatas ?? new List<tblWipData>());
+            }
         }
     }
 }
