@@ -80,7 +80,7 @@ namespace OffLineStation.Tests
         }
 
         [Fact]
-        public void CallPrintServerSendsTheLabelsInOrder()
+        public async Task CallPrintServerSendsTheLabelsInOrder()
         {
             string module = CommonServices.GetEngineModuleLabel(Engine());
             string timingCover = CommonServices.GetTimingCoverLableType2(Engine(), Unit());
@@ -99,8 +99,7 @@ namespace OffLineStation.Tests
                 });
 
                 Assert.True(CommonServices.CallPrintServer(module, timingCover, offsetData));
-                Assert.True(received.Wait(5000));
-                Assert.Equal(module + timingCover + offsetData, received.Result);
+                Assert.Equal(module + timingCover + offsetData, await received);
             }
             finally
             {
