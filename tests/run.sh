@@ -1,14 +1,12 @@
 #!/usr/bin/env bash
-# Builds the solution and runs the net48 tests under Mono; installs Mono and PostgreSQL when missing.
+# Builds the solution and runs the net48 tests under Mono (installed when missing) against the
+# stand-in database that stubs/postgres/start.sh installs and starts.
 set -u
 cd "$(dirname "$0")/.."
-missing=""
-command -v mono >/dev/null 2>&1 || missing="$missing mono-complete"
-command -v pg_ctlcluster >/dev/null 2>&1 || missing="$missing postgresql"
-if [ -n "$missing" ]; then
-  apt-get update -qq && DEBIAN_FRONTEND=noninteractive apt-get install -y -qq $missing >/dev/null || exit 1
+if ! command -v mono >/dev/null 2>&1; then
+  apt-get update -qq && DEBIAN_FRONTEND=noninteractive apt-get install -y -qq mono-complete >/dev/null || exit 1
 fi
-[ -f stubs/postgres/start.sh ] && { bash stubs/postgres/start.sh || exit 1; }
+bash stubs/postgres/start.sh || exit 1
 log=$(mktemp)
 MONO_IOMAP=all dotnet test OffLineStation.sln 2>&1 | tee "$log"
 rc=${PIPESTATUS[0]}

@@ -111,7 +111,7 @@ namespace OffLineStation.Tools
         /// </summary>
         public bool ByteToBool(byte value, int bit)
         {
-            return ((value >> bit) & 1) == 1;
+            return value.ByteToBool(bit);
         }
 
         /// <summary>
