@@ -26,6 +26,7 @@ namespace OffLineStation.Tools
         private TcpClient client;
         private NetworkStream stream;
         private ushort pduRef;
+        private int pduLength;
 
         private SiemensPLC()
         {
@@ -115,7 +116,8 @@ namespace OffLineStation.Tools
         }
 
         /// <summary>
-        /// Opens TCP, the COTP connection and the S7 communication (PDU 480); sets res.
+        /// Opens TCP, the COTP connection and the S7 communication (asks for PDU 480, keeps the PDU
+        /// length that the PLC grants); sets res.
         /// </summary>
         private void Connect()
         {
@@ -140,8 +142,10 @@ namespace OffLineStation.Tools
                     {
                         throw new IOException("No COTP connection confirm");
                     }
-                    // Setup communication: one job each way, PDU length 480.
-                    Exchange(new byte[] { 0xF0, 0x00, 0x00, 0x01, 0x00, 0x01, 0x01, 0xE0 }, new byte[0]);
+                    // Setup communication: one job each way, PDU length 480; the ack's parameters
+                    // end with the granted PDU length.
+                    var (ack, _) = Exchange(new byte[] { 0xF0, 0x00, 0x00, 0x01, 0x00, 0x01, 0x01, 0xE0 }, new byte[0]);
+                    pduLength = (ack[25] << 8) | ack[26];
                     res = 0;
                 }
                 catch (Exception)
@@ -153,7 +157,9 @@ namespace OffLineStation.Tools
         }
 
         /// <summary>
-        /// Reads one item; null on an item error or a failed link (res -1).
+        /// Reads one item in pieces whose answers fit in the granted PDU (12 header, 2 parameter and
+        /// 4 data header bytes besides the data); null when a piece gets an item error or the link
+        /// fails (res -1).
         /// </summary>
         private byte[] Read(int db, int bitAddress, byte size, int count)
         {
@@ -161,19 +167,23 @@ namespace OffLineStation.Tools
             {
                 try
                 {
-                    var (answer, dataStart) = Exchange(Item(FunctionRead, db, bitAddress, size, count), new byte[0]);
-                    res = 0;
-                    if (answer[dataStart] != 0xFF)
+                    byte[] data = new byte[count];
+                    for (int done = 0; done < count; done += pduLength - 18)
                     {
-                        return null;
+                        int piece = Math.Min(pduLength - 18, count - done);
+                        var (answer, dataStart) = Exchange(Item(FunctionRead, db, bitAddress + done * 8, size, piece), new byte[0]);
+                        res = 0;
+                        if (answer[dataStart] != 0xFF)
+                        {
+                            return null;
+                        }
+                        int length = (answer[dataStart + 2] << 8) | answer[dataStart + 3];
+                        if (answer[dataStart + 1] == 0x04)
+                        {
+                            length /= 8;
+                        }
+                        Array.Copy(answer, dataStart + 4, data, done, length);
                     }
-                    int length = (answer[dataStart + 2] << 8) | answer[dataStart + 3];
-                    if (answer[dataStart + 1] == 0x04)
-                    {
-                        length /= 8;
-                    }
-                    byte[] data = new byte[length];
-                    Array.Copy(answer, dataStart + 4, data, 0, length);
                     return data;
                 }
                 catch (Exception)

@@ -1,5 +1,6 @@
 // Stand-in for the station's S7 PLC: a small S7 server (ISO-on-TCP, port 102) holding DB660 and
-// DB661 in memory, answering COTP connect, setup communication, Read Var and Write Var.
+// DB661 in memory, answering COTP connect, setup communication, Read Var and Write Var. Like an
+// S7-300 or S7-1200 it grants a PDU of at most 240 bytes and refuses a read whose answer won't fit.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -17,6 +18,7 @@ namespace PlcSim
     public class PlcServer
     {
         private const int Port = 102;
+        private const int MaxPdu = 240;
         private readonly Dictionary<int, byte[]> dbs = new Dictionary<int, byte[]>
         {
             { 660, new byte[10] },
@@ -86,11 +88,12 @@ namespace PlcSim
                 try
                 {
                     var reader = new BinaryReader(client.GetStream());
+                    int pdu = MaxPdu;
                     while (true)
                     {
                         byte[] header = reader.ReadBytes(4);
                         byte[] frame = header.Concat(reader.ReadBytes(((header[2] << 8) | header[3]) - 4)).ToArray();
-                        byte[] answer = frame[5] == 0xE0 ? Confirm(frame) : Answer(frame);
+                        byte[] answer = frame[5] == 0xE0 ? Confirm(frame) : Answer(frame, ref pdu);
                         client.GetStream().Write(answer, 0, answer.Length);
                     }
                 }
@@ -113,13 +116,20 @@ namespace PlcSim
         }
 
         /// <summary>
-        /// Ack data for an S7 job (TPKT + COTP data + S7 header from byte 7).
+        /// Ack data for an S7 job (TPKT + COTP data + S7 header from byte 7); setup communication
+        /// sets the connection's PDU length.
         /// </summary>
-        private byte[] Answer(byte[] frame)
+        private byte[] Answer(byte[] frame, ref int pdu)
         {
             int paramLength = (frame[13] << 8) | frame[14];
             byte function = frame[17];
             var parameters = function == 0xF0 ? frame.Skip(17).Take(paramLength).ToList() : new List<byte> { function, frame[18] };
+            if (function == 0xF0)
+            {
+                pdu = Math.Min((frame[23] << 8) | frame[24], MaxPdu);
+                parameters[6] = (byte)(pdu >> 8);
+                parameters[7] = (byte)pdu;
+            }
             var data = new List<byte>();
             int dataAt = 17 + paramLength;
             for (int i = 0; function != 0xF0 && i < frame[18]; i++)
@@ -153,6 +163,13 @@ namespace PlcSim
                 (byte)(parameters.Count >> 8), (byte)parameters.Count, (byte)(data.Count >> 8), (byte)data.Count, 0x00, 0x00 };
             answer.AddRange(parameters);
             answer.AddRange(data);
+            if (function == 0x04 && answer.Count - 7 > pdu)
+            {
+                // Error class 0x85, code 0x00: the answer is larger than the PDU.
+                answer = answer.Take(19).ToList();
+                answer[13] = answer[14] = answer[15] = answer[16] = 0x00;
+                answer[17] = 0x85;
+            }
             answer[2] = (byte)(answer.Count >> 8);
             answer[3] = (byte)answer.Count;
             return answer.ToArray();
