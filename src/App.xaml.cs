@@ -102,13 +102,15 @@ namespace OffLineStation
         /// <param name="e"></param>
         void Current_DispatcherUnhandledException(object sender, System.Windows.Threading.DispatcherUnhandledExceptionEventArgs e)
         {
-            // The count is raised the first time even when nothing is logged because there is no
-            // inner exception.
             if (_errorCount < 1)
             {
                 if (e.Exception.InnerException != null)
                 {
                     LogHelper.WriteErrorLog(this.GetType(), e.Exception.InnerException.StackTrace + "\r\n" + e.Exception.InnerException.Message);
+                }
+                else
+                {
+                    LogHelper.WriteErrorLog(this.GetType(), e.Exception.StackTrace + "\r\n" + e.Exception.Message);
                 }
                 _errorCount++;
             }

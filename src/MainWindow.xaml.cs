@@ -51,6 +51,7 @@ namespace OffLineStation
         private bool isDbConnect = true;
         private bool isAutoPrint = false;
         private bool readFinish = false;
+        private object storeLock = new object();
         private bool isCollecting = false;
         private byte errorByte = 0;
         private byte reErrorByte = 0 ;
@@ -167,13 +168,27 @@ namespace OffLineStation
                         while (true)
                         {
                             Thread.Sleep(500);
-                            GetLogicSignals();
+                            try
+                            {
+                                GetLogicSignals();
+                            }
+                            catch (Exception ex)
+                            {
+                                readFinish = false;
+                                WriteErrorLog("Get Logic Signals fail,because :【" + ex.StackTrace + "】【" + ex.Message + "】" + String.Format(" \r\nevent log time：[{0:yyyy/MM/dd HH:mm:ss}]", DateTime.Now), 2, false);
+                            }
                         }
 
                     }).Start();
 
                     //开启线程重新采集异常数据
-                    Task.Factory.StartNew(ReStoreData);
+                    Task.Factory.StartNew(() =>
+                    {
+                        lock (storeLock)
+                        {
+                            ReStoreData();
+                        }
+                    });
 
 
                 }
@@ -224,7 +239,11 @@ namespace OffLineStation
                     WriteInfoLog("Work in process,Can not start again!", 2, false);
                     return;
                 }
-                StoreData(); //采集数据储存数据库和txt文件
+                readFinish = true;
+                lock (storeLock)
+                {
+                    StoreData(); //采集数据储存数据库和txt文件
+                }
 
             }
 
@@ -409,6 +428,7 @@ namespace OffLineStation
                 }
                 catch (Exception ex)
                 {
+                    cn.Dispose();
                     isDbConnect = false;
                     Dispatcher?.BeginInvoke(DispatcherPriority.Background, new Action(() =>
                     {
@@ -816,10 +836,15 @@ namespace OffLineStation
             {
                 WriteInfoLog("romore folder is  access ", 1, true);
                 // Cases 0 to 3 cover the success and success-with-error folders of both the
-                // non-hot-test and hot-test trees.
+                // non-hot-test and hot-test trees; the local fail folders follow so they are
+                // reprocessed below.
                 for (int i = 0; i < 4; i++)
                 {
                     MoveFilesFromRomote(i);
+                }
+                for (int i = 0; i < 2; i++)
+                {
+                    MoveFailFilesFromRomote(i);
                 }
 
                 if (!isDbConnect)
@@ -1131,9 +1156,9 @@ namespace OffLineStation
                         romotefolderPath = strRomotePath + this.strNotHotPath + "\\MobyFail";
                         break;//无CO Fail 状态
                     case 1:
-                        folderPath = strRootPath + this.strNotHotPath + "\\MobyFail";
-                        romotefolderPath = strRomotePath + this.strNotHotPath + "\\MobyFail";
-                        break;//无CO Fail 状态
+                        folderPath = strRootPath + strHotPath + "\\MobyFail";
+                        romotefolderPath = strRomotePath + strHotPath + "\\MobyFail";
+                        break;//有CO Fail 状态
                     default:
                         break;
                 }
@@ -1199,11 +1224,12 @@ namespace OffLineStation
                 string orderNo = "";
                 byte[] orderNorCode = GetBytesByLength(values, 370, 12);
                 orderNo = Encoding.Default.GetString(orderNorCode).Replace("\0", "").Trim();
-                // Without an engine number no record can be matched. Code 99 is sent to the PLC,
-                // and the whole store stops because the caller checks Item1.
+                // Without an engine number no record can be matched. Code 99 is sent to the PLC
+                // (as 23, 25 and 24 below, only on a live run, not for a restored file), and the
+                // whole store stops because the caller checks Item1.
                 if (engineNumber == "")
                 {
-                    plc?.WriteByte(CalrilioTagStationPlc.TagAddr.orderComlete, 5, 99);
+                    if (!isReStore) { plc?.WriteByte(CalrilioTagStationPlc.TagAddr.orderComlete, 5, 99); }
                     return (false, null);
                 }
 
@@ -1217,7 +1243,7 @@ namespace OffLineStation
                 if (lastData is not null && lastData.EngineNumber.Trim() == engineNumber)
                 {
                     WriteInfoLog($"engineNumber[{engineNumber}] was the same with last one,Can not unloading again!\r\nevent log time：[{DateTime.Now:yyyy/MM/dd HH:mm:ss}]", 1, false);
-                    plc?.WriteByte(CalrilioTagStationPlc.TagAddr.orderComlete, 5, 23);
+                    if (!isReStore) { plc?.WriteByte(CalrilioTagStationPlc.TagAddr.orderComlete, 5, 23); }
                     return (false, null);
                 }
 
@@ -1226,7 +1252,7 @@ namespace OffLineStation
                 if (tblRecObjectData is not null && tblRecObjectData.EngineNumber.Trim() == engineNumber)
                 {
                     WriteInfoLog($"engineNumber[{engineNumber}]has Unloaded before,Can not unloading again!\r\nevent log time：[{DateTime.Now:yyyy/MM/dd HH:mm:ss}]", 1, false);
-                    plc?.WriteByte(CalrilioTagStationPlc.TagAddr.orderComlete, 5, 25);
+                    if (!isReStore) { plc?.WriteByte(CalrilioTagStationPlc.TagAddr.orderComlete, 5, 25); }
                     return (false, null);
                 }
                 byte byteWorkStateFlag = 0;
@@ -1293,7 +1319,7 @@ namespace OffLineStation
                     recObjects.OrderNumber = orderNumber;
                     if (orderNumber == "")
                     {
-                        plc?.WriteByte(CalrilioTagStationPlc.TagAddr.orderComlete, 5, 24);
+                        if (!isReStore) { plc?.WriteByte(CalrilioTagStationPlc.TagAddr.orderComlete, 5, 24); }
                     }
                 }
                 if (currShift is not null)
@@ -1322,12 +1348,12 @@ namespace OffLineStation
                 recObjects.IsHotTest = values[11].ByteToBool(0) ? 1 : 0;
                 // isHotTestFlag is sticky. Once set by the PLC signal or by bit 0 of byte 11, it
                 // marks this and later pallets as hot test until SaveTxt clears it after a
-                // successful file write.
-                if (isHotTestFlag)
+                // successful file write. A restore run neither reads nor sets it.
+                if (isHotTestFlag && !isReStore)
                 {
                     recObjects.IsHotTest = 1;
                 }
-                else
+                else if (!isReStore)
                 {
                     isHotTestFlag = values[11].ByteToBool(0);
                 }
@@ -1780,7 +1806,7 @@ namespace OffLineStation
                         tblRecSpecData.Socket2 = bSocket2;
 
                         tblRecSpecData.Socket3 = bWayOfSocketCheck;
-                        tblRecSpecData.Socket4 = bWayOfSocketCheck;
+                        tblRecSpecData.Socket4 = bWayOfSocketCheck2;
 
                         tblRecSpecData.NumIterations = numIterations;
 
@@ -2931,6 +2957,10 @@ namespace OffLineStation
             {
                 readFinish = false;
                 WriteInfoLog(" Save TagData File Fail!" + ex.Message, 1, false);
+            }
+            finally
+            {
+                readFinish = false;
             }
 
         }
