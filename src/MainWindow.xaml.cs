@@ -3160,15 +3160,15 @@ namespace OffLineStation
         /// <returns></returns>
         private int GetWeekOfYear(DateTime date)
         {
-            // Forces the zh-CN culture for the whole thread and reads its week rule. This also
-            // changes how DateTime.Parse and ToString behave afterwards on this thread.
+            // Reads the week rule of a zh-CN CultureInfo of its own; the thread's culture, and so
+            // DateTime.Parse and ToString on it, stay as they are.
             int year = date.Year;
             DateTime firstOfYear = new DateTime(year, 1, 1);
 
-            CultureInfo.CurrentCulture = new CultureInfo("zh-CN");
-            Calendar cal = CultureInfo.CurrentCulture.Calendar;
-            CalendarWeekRule rule = CultureInfo.CurrentCulture.DateTimeFormat.CalendarWeekRule;
-            DayOfWeek firstDayOfWeek = CultureInfo.CurrentCulture.DateTimeFormat.FirstDayOfWeek;
+            CultureInfo culture = new CultureInfo("zh-CN");
+            Calendar cal = culture.Calendar;
+            CalendarWeekRule rule = culture.DateTimeFormat.CalendarWeekRule;
+            DayOfWeek firstDayOfWeek = culture.DateTimeFormat.FirstDayOfWeek;
 
 
             int firstWeek = cal.GetWeekOfYear(firstOfYear, rule, firstDayOfWeek);
@@ -3189,10 +3189,10 @@ namespace OffLineStation
         private int GetLastWeekOfYear(int year)
         {
             DateTime dt = new DateTime(year, 12, 31);
-            CultureInfo.CurrentCulture = new CultureInfo("zh-CN");
-            Calendar cal = CultureInfo.CurrentCulture.Calendar;
-            CalendarWeekRule rule = CultureInfo.CurrentCulture.DateTimeFormat.CalendarWeekRule;
-            DayOfWeek firstDayOfWeek = CultureInfo.CurrentCulture.DateTimeFormat.FirstDayOfWeek;
+            CultureInfo culture = new CultureInfo("zh-CN");
+            Calendar cal = culture.Calendar;
+            CalendarWeekRule rule = culture.DateTimeFormat.CalendarWeekRule;
+            DayOfWeek firstDayOfWeek = culture.DateTimeFormat.FirstDayOfWeek;
             int weekOfYear = cal.GetWeekOfYear(dt, rule, firstDayOfWeek);
             return weekOfYear;
         }

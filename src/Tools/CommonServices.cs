@@ -14,8 +14,8 @@ namespace OffLineStation.Tools
     {
         private const string NewLine = "\r\n";
         /// <summary>
-        /// Set once at load and overwritten by every GetWeekNumber call, so the year in a module
-        /// barcode depends on that call having run first.
+        /// Set once at load and overwritten by every GetWeekNumber call with the year of the date
+        /// it was given, so the year in a module barcode depends on that call having run first.
         /// </summary>
         static int  barCodeYear = DateTime.Now.Year;//生产年份
         public static string GetTimingCoverLable(tblRecObjects tblRecObject)
@@ -31,9 +31,9 @@ namespace OffLineStation.Tools
             // Assumes EngineNumber has at least three characters and UnLoadingTimestamp has a
             // value; otherwise this throws.
             var engineType = tblRecObject.EngineNumber.Substring(0, 3);
-            // Replace removes every occurrence of the three-character prefix, not just the leading
-            // one, so a repeat later in the number is also dropped.
-            var strEngineType = tblRecObject.EngineNumber.Replace(engineType, "");
+            // Only the leading three-character prefix is removed; a repeat later in the number
+            // stays.
+            var strEngineType = tblRecObject.EngineNumber.Substring(3);
             string engineSerialNumber = engineType + " " + StrInsertSpace(strEngineType);
             string date = tblRecObject.UnLoadingTimestamp.Value.ToString("dd.MM.yy");
             string time = tblRecObject.UnLoadingTimestamp.Value.ToString("HH:mm ss");
@@ -89,7 +89,7 @@ namespace OffLineStation.Tools
 
             var engineType = tblRecObject.EngineNumber.Substring(0, 3);
             var crankValue = recUnitData.CrankShaftSensor;
-            var strEngineType = tblRecObject.EngineNumber.Replace(engineType, "");
+            var strEngineType = tblRecObject.EngineNumber.Substring(3);
             string engineSerialNumber = engineType + " " + StrInsertSpace(strEngineType);
             string date = tblRecObject.UnLoadingTimestamp.Value.ToString("dd.MM.yy");
             string time = tblRecObject.UnLoadingTimestamp.Value.ToString("HH:mm ss");
@@ -156,12 +156,12 @@ namespace OffLineStation.Tools
         {
             var engineType = tblRecObject.EngineNumber.Substring(0, 3);
             var pre = "005" + engineType + " ";
-            var strEngineType = tblRecObject.EngineNumber.Replace(engineType, "");
+            var strEngineType = tblRecObject.EngineNumber.Substring(3);
             // The week number must be computed before the year is read, because GetWeekNumber may
             // move barCodeYear back by one.
             var weekNo = GetWeekNumber(tblRecObject.UnLoadingTimestamp.Value).ToString().PadLeft(2, '0');
-            // The year is taken from the clock, not the unloading date, so engines from an earlier
-            // year print the current year.
+            // The year is that of the unloading date, or the year before when its week 0 is
+            // counted as the last week of the previous year.
             var year = (barCodeYear % 100).ToString();
             int dayNo = (int)tblRecObject.UnLoadingTimestamp.Value.DayOfWeek;
             // DayOfWeek gives Sunday as 0; it is mapped to 7 so Monday to Sunday print as 1 to 7.
@@ -349,27 +349,27 @@ namespace OffLineStation.Tools
         {
             // This resets barCodeYear on every call, which is a side effect GetEngineModule relies
             // on.
-            barCodeYear = DateTime.Now.Year;
+            barCodeYear = date.Year;
             int weekNo = GetWeekOfYear(date);
             // Week 0 means the date falls before the first full week, so it is counted as the last
             // week of the previous year.
             if (weekNo == 0)
             {
-                weekNo = GetLastWeekOfYear(DateTime.Now.Year - 1);
-                barCodeYear = DateTime.Now.Year - 1;
+                weekNo = GetLastWeekOfYear(date.Year - 1);
+                barCodeYear = date.Year - 1;
             }
             return weekNo;
         }
         private static int GetWeekOfYear(DateTime date)
         {
             int j = date.Year;
-            // This replaces the culture for the whole calling thread, not only for this
-            // calculation.
-            CultureInfo.CurrentCulture = new CultureInfo("zh-CN");
+            // The zh-CN week rule is read from its own CultureInfo; the calling thread's culture
+            // is left as it is.
+            CultureInfo culture = new CultureInfo("zh-CN");
             DateTime firstDay = new DateTime(j, 1, 1);
-            System.Globalization.Calendar calendar = CultureInfo.CurrentCulture.Calendar;
-            System.Globalization.CalendarWeekRule weekRule = CultureInfo.CurrentCulture.DateTimeFormat.CalendarWeekRule;
-            DayOfWeek firstDayOfWeek = CultureInfo.CurrentCulture.DateTimeFormat.FirstDayOfWeek;
+            System.Globalization.Calendar calendar = culture.Calendar;
+            System.Globalization.CalendarWeekRule weekRule = culture.DateTimeFormat.CalendarWeekRule;
+            DayOfWeek firstDayOfWeek = culture.DateTimeFormat.FirstDayOfWeek;
             int firstWeek = calendar.GetWeekOfYear(firstDay, weekRule, firstDayOfWeek);
             // The offset is relative to January 1; if it is still in the same week, January 1
             // starts week 1, otherwise counts drop by one.
@@ -383,10 +383,10 @@ namespace OffLineStation.Tools
         private static int GetLastWeekOfYear(int year)
         {
             DateTime firstDay = new DateTime(year, 12, 31);
-            CultureInfo.CurrentCulture = new CultureInfo("zh-CN");
-            System.Globalization.Calendar calendar = CultureInfo.CurrentCulture.Calendar;
-            System.Globalization.CalendarWeekRule weekRule = CultureInfo.CurrentCulture.DateTimeFormat.CalendarWeekRule;
-            DayOfWeek firstDayOfWeek = CultureInfo.CurrentCulture.DateTimeFormat.FirstDayOfWeek;
+            CultureInfo culture = new CultureInfo("zh-CN");
+            System.Globalization.Calendar calendar = culture.Calendar;
+            System.Globalization.CalendarWeekRule weekRule = culture.DateTimeFormat.CalendarWeekRule;
+            DayOfWeek firstDayOfWeek = culture.DateTimeFormat.FirstDayOfWeek;
             int lastWeek = calendar.GetWeekOfYear(firstDay, weekRule, firstDayOfWeek);
             return lastWeek;
         }

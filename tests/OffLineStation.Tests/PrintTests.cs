@@ -38,12 +38,12 @@ namespace OffLineStation.Tests
         }
 
         /// <summary>
-        /// "005" + type + " " + serial + "II" + year of the clock + week 09 + day 3, then the mod 43
+        /// "005" + type + " " + serial + "II" + year of the unloading date + week 09 + day 3, then the mod 43
         /// check character; the characters before the year sum to 165.
         /// </summary>
         private static string Module()
         {
-            int yy = DateTime.Now.Year % 100;
+            int yy = Unloaded.Year % 100;
             char check = "0123456789ABCDEFGHIJKLMNOPQRSTUVWXYZ-. $/+%"[(165 + yy / 10 + yy % 10) % 43];
             return "005DTB 096141II" + yy + "093" + check;
         }
