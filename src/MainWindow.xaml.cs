@@ -1057,7 +1057,7 @@ namespace OffLineStation
                         }
                         else
                         {
-                            WriteInfoLog(" ReStore TagData failed", 1, true);
+                            WriteInfoLog(" ReStore TagData failed", 1, false);
                             continue;
                         }
                     }
@@ -2879,7 +2879,7 @@ namespace OffLineStation
                             var errReturnFlag = Iservice.UpdateCheckDmcData(objData);
                             if (!errReturnFlag.Item1)
                             {
-                                WriteInfoLog(" write AllDmcCheck  fail" + errReturnFlag.Item2, 1, true);
+                                WriteInfoLog(" write AllDmcCheck  fail" + errReturnFlag.Item2, 1, false);
                             }
                             else
                             {
