@@ -2064,7 +2064,7 @@ namespace OffLineStation
 
                     // Only these record type values start a record. Any other byte advances the
                     // scan by exactly one position.
-                    if (OpValue != 2 && OpValue != 3 && OpValue != 5 && OpValue != 7 && OpValue != 10 && OpValue != 11 && OpValue != 12)
+                    if (OpValue != (int)EmIdentify.ScrewDriver && OpValue != (int)EmIdentify.QdataDmc && OpValue != (int)EmIdentify.leakTest && OpValue != (int)EmIdentify.PressTest && OpValue != (int)EmIdentify.OilTest && OpValue != (int)EmIdentify.FrictionTest && OpValue != (int)EmIdentify.DisplaceTest)
                     {
                         loop += 1;
                         oneBlockOffset += 1;

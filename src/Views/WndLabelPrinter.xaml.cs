@@ -66,9 +66,9 @@ namespace OffLineStation.Views
                 return;
             }
 
-            // Writes 0 on the PLC as a waiting status, then 1 for success or 2 for failure; the
-            // same three values are used in every branch.
-            plc?.WriteBit(660, 8, 0, true);
+            // Sets bit 8.0 (print started), then bit 8.1 on success or bit 8.2 on failure, the
+            // same bits as the automatic print.
+            plc?.WriteBit(CalrilioTagStationPlc.TagAddr.orderComlete, 8, 0, true);
             var recObject = DgOrder.SelectedItem as tblRecObjects;
             var (isOk, sortNr, tblRecObject, recUnitData) = Iservice.GetPrintDataByEngineNumber(recObject);
             if (isOk)
@@ -85,12 +85,12 @@ namespace OffLineStation.Views
                     bool flag = CommonServices.CallPrintServer(engineModuleLabel, timingCoverLable, offsetDataLable);
                     if (flag)
                     {
-                        plc?.WriteBit(660, 8, 1, true);
+                        plc?.WriteBit(CalrilioTagStationPlc.TagAddr.orderComlete, 8, 1, true);
                         MessageBox.Show("Print success");
                     }
                     else
                     {
-                        plc?.WriteBit(660, 8, 2, true);
+                        plc?.WriteBit(CalrilioTagStationPlc.TagAddr.orderComlete, 8, 2, true);
                         MessageBox.Show("Print fail");
                     }
                 }
@@ -101,19 +101,19 @@ namespace OffLineStation.Views
                     bool flag = CommonServices.CallPrintServer(engineModuleLabel, timingCoverLable);
                     if (flag)
                     {
-                        plc?.WriteBit(660, 8, 1, true);
+                        plc?.WriteBit(CalrilioTagStationPlc.TagAddr.orderComlete, 8, 1, true);
                         MessageBox.Show("Print success");
                     }
                     else
                     {
-                        plc?.WriteBit(660, 8, 2, true);
+                        plc?.WriteBit(CalrilioTagStationPlc.TagAddr.orderComlete, 8, 2, true);
                         MessageBox.Show("Print fail");
                     }
                 }
             }
             else
             {
-                plc?.WriteBit(660, 8, 2, true);
+                plc?.WriteBit(CalrilioTagStationPlc.TagAddr.orderComlete, 8, 2, true);
                 MessageBox.Show("Print fail");
             }
 
