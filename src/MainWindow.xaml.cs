@@ -148,11 +148,6 @@ namespace OffLineStation
                     InitMoitors(); //初始化监控值内存
                     romotePath = "Z:";
 
-                    string userName = Common.SapUser;
-                    string userPassword = Common.SapPwd;
-
-                    byte[] command = new byte[2];
-                    
                     // The host name for the ping is derived by dropping every backslash and the
                     // RawData/RowData folder names from the share path. For example,
                     // "\\host\RawData" becomes "host".
@@ -335,8 +330,7 @@ namespace OffLineStation
             // Bit 4.1 is the work-enable flag. The polling thread reads it back, which is how the
             // station enters work mode.
             plc?.WriteBit(CalrilioTagStationPlc.TagAddr.orderComlete, 4, 1, true);
-            string Message = "System Start Work! ";
-            WriteInfoLog(Message, 1, true);
+            WriteInfoLog("System Start Work! ", 1, true);
         }
 
         private void btnStop_Click(object sender, EventArgs e)
@@ -359,8 +353,7 @@ namespace OffLineStation
                 plc?.WriteBit(CalrilioTagStationPlc.TagAddr.orderComlete, 4, 2, false);
                 plc?.WriteBit(CalrilioTagStationPlc.TagAddr.orderComlete, 4, 3, false);
                 plc?.WriteBit(CalrilioTagStationPlc.TagAddr.orderComlete, 4, 4, false);
-                string Message = "System Stop Work! ";
-                WriteInfoLog(Message, 1, true);
+                WriteInfoLog("System Stop Work! ", 1, true);
 
             }
         }
@@ -395,8 +388,6 @@ namespace OffLineStation
                     lst.Add(strArr[i]);
                 }
             }
-
-            byte[] valueTest = new byte[65534];
         }
 
 
@@ -411,8 +402,6 @@ namespace OffLineStation
                 SqlConnection cn = new SqlConnection(conn + "Connect Timeout=2;");
                 try
                 {
-                    int i = cn.ConnectionTimeout;
-
                     cn.Open();
                     cn.Close();
                     cn.Dispose();
@@ -540,8 +529,7 @@ namespace OffLineStation
             }
             catch (Exception ex)
             {
-                string Message = "RefreshUI Fail! " + ex.Message;
-                WriteInfoLog(Message, 1, true);
+                WriteInfoLog("RefreshUI Fail! " + ex.Message, 1, true);
             }
         }
 
@@ -601,7 +589,7 @@ namespace OffLineStation
                 }
 
             }
-            catch (Exception ex)
+            catch (Exception)
             {
                 // Any lookup failure leaves no current shift, which ReadObjectsFromTxt then
                 // handles with its shift-3 windows.
@@ -672,7 +660,6 @@ namespace OffLineStation
             plc?.WriteBit(CalrilioTagStationPlc.TagAddr.orderComlete, 4, 2, true);
 
             //从数据库获取 Afo信息
-            afos = new List<tblAFOList>();
             afos = Iservice.GetAfoListDatas();
 
             // errorByte is reset per pallet. Each reader below may raise it, and SaveTxt uses it
@@ -1255,9 +1242,6 @@ namespace OffLineStation
                     if (!isReStore) { plc?.WriteByte(CalrilioTagStationPlc.TagAddr.orderComlete, 5, 25); }
                     return (false, null);
                 }
-                byte byteWorkStateFlag = 0;
-                byteWorkStateFlag = GetBytesByLength(values, 10, 1)[0];
-
                 byte bytVehicleData = 0;
                 bytVehicleData = GetBytesByLength(values, 11, 1)[0];
 
@@ -1420,7 +1404,6 @@ namespace OffLineStation
 
             // The AFO list is reloaded here and replaces the one the caller fetched, so later name
             // lookups use this copy.
-            afos = new List<tblAFOList>();
             afos = Iservice.GetAfoListDatas();
 
             // The AFO status block starts at 12800 with 18 bytes per AFO. The operator/time block
@@ -1565,9 +1548,6 @@ namespace OffLineStation
         {
             try
             {
-                var flag = false;
-                var data = recObjects;
-
                 bool bytAreaFlag = false;
 
                 byte byteFlag = 0;
@@ -1624,7 +1604,7 @@ namespace OffLineStation
                 var tblRecData = new tblRecUnitData();
 
 
-                tblRecData.ObjectID = data.ObjectID;
+                tblRecData.ObjectID = recObjects.ObjectID;
 
                 tblRecData.PalletOccupied = bytAreaFlag;
 
@@ -1691,8 +1671,6 @@ namespace OffLineStation
         public (bool, List<tblRecSpecDataWorkJob>) ReadSpecDataWorkDataFromTxt(byte[] values, bool isReStore = false)
         {
 
-            var data = recObjects;
-            var flag = false;
             bool bSocket1 = false;
             bool bSocket2 = false;
             bool bWayOfSocketCheck = false;
@@ -1702,23 +1680,16 @@ namespace OffLineStation
             bool brlsButton = false;
 
 
-            byte byteSocket = 0;
             int program = 0;
             byte program7B1 = 0;
-            byte program7B2 = 0;
             byte numIterations = 0;
             byte byteFlag = 0;
             int textIdentifier = 0;
             int operationType = 0;
-            int socket1 = 0;
-            int socket2 = 0;
-            int socket3 = 0;
-            int socket4 = 0;
             int checkStation = 0;
             int checkJob = 0;
 
             int operatingOffset = 512;
-            int blockOffset = 512;
             int oneBlockOffset = 512;
             int opValue = 0;
 
@@ -1755,7 +1726,6 @@ namespace OffLineStation
 
                         program = GetIntFromByte(values, oneBlockOffset + 3);
                         program7B1 = GetBytesByLength(values, oneBlockOffset + 3, 1)[0];
-                        program7B2 = GetBytesByLength(values, oneBlockOffset + 4, 1)[0];
                         operationType = GetBytesByLength(values, oneBlockOffset + 2, 1)[0];
 
                         numIterations = GetBytesByLength(values, oneBlockOffset + 5, 1)[0];
@@ -1775,7 +1745,7 @@ namespace OffLineStation
 
 
                         tblRecSpecDataWorkJob tblRecSpecData = new tblRecSpecDataWorkJob();
-                        tblRecSpecData.ObjectID = data.ObjectID;
+                        tblRecSpecData.ObjectID = recObjects.ObjectID;
                         // AFO and job numbers are 1-based here, while the loop indexes are
                         // 0-based.
                         tblRecSpecData.AfoId = i + 1;
@@ -1850,7 +1820,6 @@ namespace OffLineStation
         public (bool, List<tblRecDMCData>) ReadDMCDataFromTxt(byte[] values, bool isReStore = false)
         {
 
-            byte byteFlag = 0;
             byte afoID = 0;
             byte JobNo = 0;
             int textIdentifier = 0;
@@ -1859,8 +1828,6 @@ namespace OffLineStation
             byte repairTimeInRepairCenter = 0;
             int scanCounter = 0;
 
-            int operatingOffset = 512;
-            int blockOffset = 512;
             int dmcBlockStart = 22604;
             int oneBlockOffset = 22604;
 
@@ -1995,48 +1962,12 @@ namespace OffLineStation
         /// </summary>
         public (bool, List<tblRecScrewDriverResultData>, List<tblRecLeakTestData>, List<tblRecPressingData>, List<tblRecOilData>, List<tblRecFrictionTestData>, List<tblRecDisplaceData>) ReadStationJobDataFromTex(byte[] values, bool isReStore = false)
         {
-            bool isFloatFlag = false;
-            bool isIntFlag = false;
-            bool isUIntFlag = false;
-            bool isDIntFlag = false;
-            bool isDerivedFlag = false;
-            bool isShortFlag = false;
-            bool isUShortFlag = false;
-
-            int textIdentifier = 0;
-
-
-            int OperatingId = 0;
-            byte Channel = 0;
-            byte Location = 0;
-            byte QualityCode = 0;
-            byte ErrorType = 0;
-            byte LimitViolation = 0;
-            byte ChkStepNo = 0;
-            byte OpenTest = 0;
-            int TorqueActual = 0;
-            int TorqueMax = 0;
-
-
-            int TorqueMin = 0;
-            int AngleActual = 0;
-            int AngleMax = 0;
-            int AngleMin = 0;
-            byte AfoId = 0;
-            byte JobNo = 0;
-            byte RepairTimesInRepairCenter = 0;
-            byte RepairTimesInStation = 0;
-
-
-
             lstScrewDatas = new List<tblRecScrewDriverResultData>();
             lstLeakTestDatas = new List<tblRecLeakTestData>();
             lstRecPressDatas = new List<tblRecPressingData>();
             lstRecOilDatas = new List<tblRecOilData>();
             lstResDisplaceDatas = new List<tblRecDisplaceData>();
             lstRecFrictionDatas = new List<tblRecFrictionTestData>();
-            int operatingOffset = 512;
-            int blockOffset = 512;
             int oneBlockOffset = 31774;
 
             int loop = 0;
@@ -2168,7 +2099,6 @@ namespace OffLineStation
                 return;
             }
 
-            byte OpValue = values[qualityAdress + 2];
             byte JobNo = values[qualityAdress + 3];
             int TextIdentifier = GetIntFromByte(values, qualityAdress + 4); ;
             byte AfoId = values[qualityAdress + 6];
@@ -2225,7 +2155,6 @@ namespace OffLineStation
                 return;
             }
 
-            byte OpValue = values[qualityAdress + 2];
             byte JobNo = values[qualityAdress + 3];
             int TextIdentifier = GetIntFromByte(values, qualityAdress + 4); ;
             byte AfoId = values[qualityAdress + 6];
@@ -2287,7 +2216,6 @@ namespace OffLineStation
                 return;
             }
 
-            byte OpValue = values[qualityAdress + 2];
             byte JobNo = values[qualityAdress + 3];
             int TextIdentifier = GetIntFromByte(values, qualityAdress + 4); ;
             byte AfoId = values[qualityAdress + 6];
@@ -2383,7 +2311,6 @@ namespace OffLineStation
             }
 
 
-            byte OpValue = values[qualityAdress + 2];
             byte JobNo = values[qualityAdress + 3];
             int TextIdentifier = GetIntFromByte(values, qualityAdress + 4); ;
             byte AfoId = values[qualityAdress + 6];
@@ -2444,7 +2371,6 @@ namespace OffLineStation
 
             finishFlag = 0;
 
-            byte OpValue = values[qualityAdress + 2];
             byte JobNo = values[qualityAdress + 3];
             int TextIdentifier = GetIntFromByte(values, qualityAdress + 4); ;
             byte AfoId = values[qualityAdress + 6];
@@ -2503,7 +2429,6 @@ namespace OffLineStation
                 return;
             }
 
-            byte OpValue = values[qualityAdress + 2];
             byte JobNo = values[qualityAdress + 3];
             int TextIdentifier = GetIntFromByte(values, qualityAdress + 4);
             byte AfoId = values[qualityAdress + 6];
@@ -2649,10 +2574,9 @@ namespace OffLineStation
         {
             try
             {
-                var dt = DateTime.Parse(str);
-                return dt;
+                return DateTime.Parse(str);
             }
-            catch (Exception ex)
+            catch (Exception)
             {
                 return null;
 
@@ -2696,8 +2620,6 @@ namespace OffLineStation
                 string rootPath = AppDomain.CurrentDomain.BaseDirectory;
 
                 romotePath = "Z:";
-                string userName = Common.SapUser;
-                string userPassword = Common.SapPwd;
 
                 // Files go to the share when its host answers a ping, otherwise to the application
                 // folder. MoveFilesFromRomote uploads the local ones on a later start.
@@ -2992,8 +2914,6 @@ namespace OffLineStation
                 string month = DateTime.Now.Month.ToString();
                 string rootPath = "";
                 romotePath = "Z:";
-                string userName = Common.SapUser;
-                string userPassword = Common.SapPwd;
                 rootPath = strRootPath;
                 if (isHotTestFlag)
                 {

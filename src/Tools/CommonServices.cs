@@ -23,8 +23,7 @@ namespace OffLineStation.Tools
             // Each label returns null when its template file is missing in the working directory's
             // PrintTemplate folder, and the printer then gets nothing for that label.
             string templatePath = Directory.GetCurrentDirectory() + "\\PrintTemplate\\1.0L_1.txt";
-            bool b = File.Exists(templatePath);
-            if (!b)
+            if (!File.Exists(templatePath))
                 return null;
             string data = File.ReadAllText(templatePath);
 
@@ -63,8 +62,7 @@ namespace OffLineStation.Tools
         public static string GetEngineModuleLabel(tblRecObjects tblRecObject)
         {
             string templatePath = Directory.GetCurrentDirectory() + "\\PrintTemplate\\1.5L_3&1.0L_2.txt";
-            bool b = File.Exists(templatePath);
-            if (!b)
+            if (!File.Exists(templatePath))
                 return null;
             string data = File.ReadAllText(templatePath);
             string oddString = GetEngineModule(tblRecObject);
@@ -82,8 +80,7 @@ namespace OffLineStation.Tools
         public static string GetTimingCoverLableType2(tblRecObjects tblRecObject, tblRecUnitData recUnitData)
         {
             string templatePath = Directory.GetCurrentDirectory() + "\\PrintTemplate\\1.5L_2.txt";
-            bool b = File.Exists(templatePath);
-            if (!b)
+            if (!File.Exists(templatePath))
                 return null;
             string data = File.ReadAllText(templatePath);
 
@@ -117,8 +114,7 @@ namespace OffLineStation.Tools
         public static string GetOffsetDataLable(tblRecObjects tblRecObject, tblRecUnitData recUnitData)
         {
             string templatePath = Directory.GetCurrentDirectory() + "\\PrintTemplate\\1.5L_1.txt";
-            bool b = File.Exists(templatePath);
-            if (!b)
+            if (!File.Exists(templatePath))
                 return null;
             string data = File.ReadAllText(templatePath);
             string oddString = GetEngineModule(tblRecObject);
@@ -253,8 +249,7 @@ namespace OffLineStation.Tools
                 sum += num;
             }
             int index = (int)(sum % 43);
-            var result = MatchingStringDecoding(index).ToString();
-            return result;
+            return MatchingStringDecoding(index).ToString();
         }
         #region 特殊 方法 
         //特殊校验以及编码规则

@@ -121,7 +121,6 @@ namespace OffLineStation.Views
         }
         private void DgOrder_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
-            var item = DgOrder.SelectedItem;
         }
     }
 }
