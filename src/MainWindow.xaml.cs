@@ -476,7 +476,7 @@ namespace OffLineStation
                 Task.Run(() =>
                 {
                     var week = new[] { "Sunday", "Monday", "Tuesday", "Wednesday", "Thursday", "Friday", "Saturday" }[
-                            Convert.ToInt32(DateTime.Now.DayOfWeek.ToString("d"))];
+                            (int)DateTime.Now.DayOfWeek];
 
                     Dispatcher?.BeginInvoke(DispatcherPriority.Background, new Action(() =>
                     {
@@ -2564,7 +2564,7 @@ namespace OffLineStation
                 str1[i] = str[str.Length - i - 1];
             }
 
-            return (float)(BitConverter.ToSingle(str1, 0));
+            return BitConverter.ToSingle(str1, 0);
         }
         /// <summary>
         /// Returns null instead of throwing for any text DateTime.Parse rejects, including null.
@@ -2686,12 +2686,12 @@ namespace OffLineStation
                     {
                         if (isSuccess)
                         {
-                            plc?.WriteByte(CalrilioTagStationPlc.TagAddr.orderComlete, 5, (byte)errorByte);
+                            plc?.WriteByte(CalrilioTagStationPlc.TagAddr.orderComlete, 5, errorByte);
                         }
                         else
                         {
                             //未采全的数值为： 30+errorByte%10
-                            byte numErrorByte = (byte)((byte)errorByte % 10 + 30);
+                            byte numErrorByte = (byte)(errorByte % 10 + 30);
                             plc?.WriteByte(CalrilioTagStationPlc.TagAddr.orderComlete, 5, numErrorByte);
 
                         }
@@ -3191,7 +3191,7 @@ namespace OffLineStation
         private string ValidateRules(string str)
         {
             //字符串验证和
-            double f = 0;
+            int f = 0;
             for (int i = 0; i < str.Length; i++)
             {
                 char chr = str[i];
@@ -3203,7 +3203,7 @@ namespace OffLineStation
                 else num = int.Parse(chr.ToString());
                 f += num;
             }
-            int f2 = (int)(f % 43);
+            int f2 = f % 43;
             //求余数，计算校验位
             string OutStr = MatchingStringDecoding(f2).ToString();
             return OutStr;

@@ -232,7 +232,7 @@ namespace OffLineStation.Tools
         /// </summary>
         public static string ValidateRules(string str)
         {
-            double sum = 0;
+            int sum = 0;
             for (int i = 0; i < str.Length; i++)
             {
                 char ch = str[i];
@@ -248,7 +248,7 @@ namespace OffLineStation.Tools
                 }
                 sum += num;
             }
-            int index = (int)(sum % 43);
+            int index = sum % 43;
             return MatchingStringDecoding(index).ToString();
         }
         #region 特殊 方法 
@@ -261,10 +261,10 @@ namespace OffLineStation.Tools
             int result;//存储指定处理转换后的值
             //0-9
             if (_value >= '0' && _value <= '9')
-                result = (int)(_value - '0');          //Cast the '0'-'9' into and int '0' will return 0, '1' = 1, ect. 
-                                                       //A-Z
+                result = _value - '0';          //'0' gives 0, '1' gives 1, and so on.
+                                                //A-Z
             else if (_value >= 'A' && _value <= 'Z')
-                result = (int)(_value - 'A' + 10);    //Cast into int where 'A' starts at 10 and ends Z at 35.
+                result = _value - 'A' + 10;    //'A' gives 10, up to 'Z' at 35.
             else
             {
                 switch (_value)
@@ -306,9 +306,9 @@ namespace OffLineStation.Tools
         {
             char result;
             if (value >= 0 && value <= 9)
-                result = (char)(('0') + value); //Cast the int 0-9 into a char where 0 equal character '0', 1 = '1', 2 = '2', ect.
+                result = (char)('0' + value); //Cast the int 0-9 into a char where 0 equal character '0', 1 = '1', 2 = '2', ect.
             else if (value >= 10 && value <= 35)
-                result = (char)(('A') - 10 + value);//Cast the int 10-35 into a char, where 10 = character 'A', 11 = 'B' ect.
+                result = (char)('A' - 10 + value);//Cast the int 10-35 into a char, where 10 = character 'A', 11 = 'B' ect.
             else
             {
                 switch (value)
