@@ -145,7 +145,7 @@ namespace OffLineStation
 
                    
                    
-                    InitMoitors(); //初始化监控值内存
+                    InitMonitors(); //初始化监控值内存
                     romotePath = "Z:";
 
                     // The host name for the ping is derived by dropping every backslash and the
@@ -199,7 +199,7 @@ namespace OffLineStation
         /// <summary>
         ///  初始化界面监控类，注册事件方法
         /// </summary>
-        private void InitMoitors()
+        private void InitMonitors()
         {
             monitorChange.IsRequest = false;
             monitorChange.OnRequestValueChanged += ValueChange_Request;//采集请求值监控器
@@ -680,8 +680,8 @@ namespace OffLineStation
 
             //读取通用区数据
             WriteInfoLog("Store RecUnitData Data Start", 1, true);
-            var recUniTresult = ReadGeneralAreaDataFromTxt(values);
-            if (!recUniTresult.Item1)
+            var unitDataResult = ReadGeneralAreaDataFromTxt(values);
+            if (!unitDataResult.Item1)
             {
                 readFinish = false;
                 return;
@@ -701,8 +701,8 @@ namespace OffLineStation
 
             //读取DMC标准数据
             WriteInfoLog("Store TargetDMC Data Start", 1, true);
-            var StandAardDmcResult = ReadStandDmcDataFromTxt(values);
-            if (!StandAardDmcResult.Item1)
+            var targetDmcResult = ReadStandDmcDataFromTxt(values);
+            if (!targetDmcResult.Item1)
             {
                 readFinish = false;
                 return;
@@ -731,7 +731,7 @@ namespace OffLineStation
 
             //读取工序质量数据
             WriteInfoLog("Start Quality Data", 1, true);
-            var qualityDataResult = ReadStationJobDataFromTex(values);
+            var qualityDataResult = ReadStationJobDataFromTxt(values);
             if (!qualityDataResult.Item1)
             {
                 readFinish = false;
@@ -740,7 +740,7 @@ namespace OffLineStation
             }
             // Code 38 is sent when any required block came back empty. Nothing is saved, not even
             // the raw text file.
-            if (DmcResult.Item2.Count == 0 || StandAardDmcResult.Item2.Count == 0 || specResult.Item2.Count == 0 || afoResult.Item2.Count == 0 || afoResult.Item3.Count == 0)
+            if (DmcResult.Item2.Count == 0 || targetDmcResult.Item2.Count == 0 || specResult.Item2.Count == 0 || afoResult.Item2.Count == 0 || afoResult.Item3.Count == 0)
             {
                 readFinish = false;
                 errorByte = 38;
@@ -771,9 +771,9 @@ namespace OffLineStation
             }
 
             var isOffLine = Iservice.OffLineComfim(objectResult.Item2,
-                    recUniTresult.Item2,
+                    unitDataResult.Item2,
                     DmcResult.Item2,
-                    StandAardDmcResult.Item2,
+                    targetDmcResult.Item2,
                     specResult.Item2,
                     afoResult.Item2,
                     afoResult.Item3,
@@ -907,8 +907,8 @@ namespace OffLineStation
                         WriteInfoLog("ReStore Objects Data Complete", 1, true);
 
                         WriteInfoLog("Store RecUnitData Data Start", 1, true);
-                        var recUniTresult = ReadGeneralAreaDataFromTxt(values, true);
-                        if (!recUniTresult.Item1)
+                        var unitDataResult = ReadGeneralAreaDataFromTxt(values, true);
+                        if (!unitDataResult.Item1)
                         {
                             continue;
                         }
@@ -924,7 +924,7 @@ namespace OffLineStation
 
                         //读取DMC标准数据
                         WriteInfoLog("ReStore TargetDMC Data Start", 1, true);
-                        var StandAardDmcResult = ReadStandDmcDataFromTxt(values, true);
+                        var targetDmcResult = ReadStandDmcDataFromTxt(values, true);
                         WriteInfoLog("ReStore TargetDMC Data Complete", 1, true);
 
                         //读取工序操作记录
@@ -940,13 +940,13 @@ namespace OffLineStation
 
                         //读取工序质量数据
                         WriteInfoLog("ReStore Quality Data Start", 1, true);
-                        var qualityDataResult = ReadStationJobDataFromTex(values, true);
+                        var qualityDataResult = ReadStationJobDataFromTxt(values, true);
                         //写数据数据库
 
                         var isOffLine = Iservice.OffLineComfim(objectResult.Item2,
-                            recUniTresult.Item2,
+                            unitDataResult.Item2,
                             DmcResult.Item2,
-                            StandAardDmcResult.Item2,
+                            targetDmcResult.Item2,
                             specResult.Item2,
                             afoResult.Item2,
                             afoResult.Item3,
@@ -1356,7 +1356,7 @@ namespace OffLineStation
                     char[] arrDate = Time_TimeOnEngineLoading.ToCharArray();
                     if (arrDate != null && arrDate.Length >= 14)
                     {
-                        strTimeOnEngineLoading = GetStrFormChaArray(arrDate);
+                        strTimeOnEngineLoading = GetStrFromCharArray(arrDate);
                     }
                 }
                 WriteInfoLog($"Loading Time[{Time_TimeOnEngineLoading}]\r\nevent log time：[{DateTime.Now:yyyy/MM/dd HH:mm:ss}]", 1, true);
@@ -1442,8 +1442,8 @@ namespace OffLineStation
                     tempOffset2 = JobBlockStart + (afo.AFOID - 1) * 40;
 
 
-                    string strOperatorID = GetStringFormByte(values, tempOffset2, 20);
-                    string cycleTimeDate = GetStringFormByte(values, tempOffset2 + 24, 14);
+                    string strOperatorID = GetStringFromByte(values, tempOffset2, 20);
+                    string cycleTimeDate = GetStringFromByte(values, tempOffset2 + 24, 14);
                     int strCycleTime = GetIntFromByte(values, tempOffset2 + 38);
 
                     string strDate = string.Empty;
@@ -1452,7 +1452,7 @@ namespace OffLineStation
                         char[] arrDate = cycleTimeDate.ToCharArray();
                         if (arrDate != null && arrDate.Length >= 14)
                         {
-                            strDate = GetStrFormChaArray(arrDate);
+                            strDate = GetStrFromCharArray(arrDate);
                         }
                     }
 
@@ -1583,23 +1583,23 @@ namespace OffLineStation
                 batchNr = GetIntFromByte(values, 28);
                 batchSize = GetIntFromByte(values, 64);
                 batchCounter = GetIntFromByte(values, 66);
-                mainBearing1 = GetStringFormByte(values, 78, 6);
-                mainBearing2 = GetStringFormByte(values, 84, 6);
-                infoText = GetStringFormByte(values, 190, 60);
+                mainBearing1 = GetStringFromByte(values, 78, 6);
+                mainBearing2 = GetStringFromByte(values, 84, 6);
+                infoText = GetStringFromByte(values, 190, 60);
                 stackPointerQData = GetIntFromByte(values, 260);
                 stackPointerDMCData = GetIntFromByte(values, 262);
                 stackPinterNaData = GetIntFromByte(values, 264);
                 rotationServo = GetIntFromByte(values, 266);
                 palletNr = GetIntFromByte(values, 0);
 
-                palletType = GetStringFormByte(values, 6, 2);
-                CamCylinder1 = GetStringFormByte(values, 90, 14);
-                CamCylinder2 = GetStringFormByte(values, 104, 14);
-                CamCylinder3 = GetStringFormByte(values, 118, 14);
-                CamCylinder4 = GetStringFormByte(values, 132, 14);
-                IntakeSensorWheel = GetStringFormByte(values, 146, 14);
-                ExhaustSensorWheel = GetStringFormByte(values, 160, 14);
-                CrankShaftSensor = GetStringFormByte(values, 174, 14);
+                palletType = GetStringFromByte(values, 6, 2);
+                CamCylinder1 = GetStringFromByte(values, 90, 14);
+                CamCylinder2 = GetStringFromByte(values, 104, 14);
+                CamCylinder3 = GetStringFromByte(values, 118, 14);
+                CamCylinder4 = GetStringFromByte(values, 132, 14);
+                IntakeSensorWheel = GetStringFromByte(values, 146, 14);
+                ExhaustSensorWheel = GetStringFromByte(values, 160, 14);
+                CrankShaftSensor = GetStringFromByte(values, 174, 14);
 
                 var tblRecData = new tblRecUnitData();
 
@@ -1854,7 +1854,7 @@ namespace OffLineStation
                     repairTimeInStation = GetBytesByLength(values, oneBlockOffset + 5, 1)[0];
                     repairTimeInRepairCenter = GetBytesByLength(values, oneBlockOffset + 6, 1)[0];
                     scanCounter = GetBytesByLength(values, oneBlockOffset + 7, 1)[0]; ;
-                    var DMCResult = GetStringFormByte(values, oneBlockOffset + 8, 46);
+                    var DMCResult = GetStringFromByte(values, oneBlockOffset + 8, 46);
                     // Only operation type 3 records count as DMC scans, and records with AFO 0 are
                     // dropped below as empty slots.
                     if (operationType != 3)
@@ -1906,8 +1906,8 @@ namespace OffLineStation
         {
             lstRecTarDmcData = new List<tblRecDMCTargetData>();
 
-            int operatingOffsetOffsets = 15104;
-            int oneBlockOffsetOffsets = 15104;
+            int targetDmcBlockStart = 15104;
+            int oneBlockOffset = 15104;
 
             // The target DMC block holds 50 entries of 150 bytes starting at 15104. Each entry is
             // three 48-character patterns (standard, alt1, alt2), and each pattern is followed by
@@ -1918,17 +1918,17 @@ namespace OffLineStation
                 {
                     tblRecDMCTargetData tblRecTarDmc = new tblRecDMCTargetData();
 
-                    oneBlockOffsetOffsets = operatingOffsetOffsets + 150 * i;
+                    oneBlockOffset = targetDmcBlockStart + 150 * i;
 
-                    tblRecTarDmc.Offset = oneBlockOffsetOffsets;
-                    string stdValue = GetStringFormByte(values, oneBlockOffsetOffsets, 48);
-                    int stdValueLen = GetIntFromByte(values, oneBlockOffsetOffsets + 48);
+                    tblRecTarDmc.Offset = oneBlockOffset;
+                    string stdValue = GetStringFromByte(values, oneBlockOffset, 48);
+                    int stdValueLen = GetIntFromByte(values, oneBlockOffset + 48);
 
-                    string alt1Value = GetStringFormByte(values, oneBlockOffsetOffsets + 50, 48);
-                    int alt1valueLen = GetIntFromByte(values, oneBlockOffsetOffsets + 98);
+                    string alt1Value = GetStringFromByte(values, oneBlockOffset + 50, 48);
+                    int alt1valueLen = GetIntFromByte(values, oneBlockOffset + 98);
 
-                    string alt2Value = GetStringFormByte(values, oneBlockOffsetOffsets + 100, 48);
-                    int alt2valueLen = GetIntFromByte(values, oneBlockOffsetOffsets + 148);
+                    string alt2Value = GetStringFromByte(values, oneBlockOffset + 100, 48);
+                    int alt2valueLen = GetIntFromByte(values, oneBlockOffset + 148);
                     tblRecTarDmc.StdValue = stdValue.Trim().Replace("\0", "");
                     tblRecTarDmc.StdValueLen = stdValueLen;
                     tblRecTarDmc.Alt1Value = alt1Value.Trim().Replace("\0", "");
@@ -1950,7 +1950,7 @@ namespace OffLineStation
                     {
                         errorByte = 21;
                     }
-                    WriteErrorLog($"Collect ReadStandDmc Data error,offset[{oneBlockOffsetOffsets}] :【{ex.StackTrace}】【{ex.Message}】 \r\nevent log time：[{DateTime.Now:yyyy/MM/dd HH:mm:ss}]", 2, false);
+                    WriteErrorLog($"Collect ReadStandDmc Data error,offset[{oneBlockOffset}] :【{ex.StackTrace}】【{ex.Message}】 \r\nevent log time：[{DateTime.Now:yyyy/MM/dd HH:mm:ss}]", 2, false);
                 }
             }
             return (true, lstRecTarDmcData);
@@ -1960,7 +1960,7 @@ namespace OffLineStation
         /// <summary>
         ///  读取检测站设备数据
         /// </summary>
-        public (bool, List<tblRecScrewDriverResultData>, List<tblRecLeakTestData>, List<tblRecPressingData>, List<tblRecOilData>, List<tblRecFrictionTestData>, List<tblRecDisplaceData>) ReadStationJobDataFromTex(byte[] values, bool isReStore = false)
+        public (bool, List<tblRecScrewDriverResultData>, List<tblRecLeakTestData>, List<tblRecPressingData>, List<tblRecOilData>, List<tblRecFrictionTestData>, List<tblRecDisplaceData>) ReadStationJobDataFromTxt(byte[] values, bool isReStore = false)
         {
             lstScrewDatas = new List<tblRecScrewDriverResultData>();
             lstLeakTestDatas = new List<tblRecLeakTestData>();
@@ -2480,7 +2480,7 @@ namespace OffLineStation
         /// DateTime.Parse. Blank characters become '0' so partially filled fields still parse. The
         /// array is modified in place.
         /// </summary>
-        private string GetStrFormChaArray(char[] arrDate)
+        private string GetStrFromCharArray(char[] arrDate)
         {
             try
             {
@@ -2527,9 +2527,9 @@ namespace OffLineStation
 
             return newBytes;
         }
-        private string GetStringFormByte(byte[] values, int startSddr, int len)
+        private string GetStringFromByte(byte[] values, int startAddr, int len)
         {
-            byte[] str = GetBytesByLength(values, startSddr, len);
+            byte[] str = GetBytesByLength(values, startAddr, len);
             return Encoding.Default.GetString(str);
         }
         /// <summary>
@@ -2538,9 +2538,9 @@ namespace OffLineStation
         /// example, bytes 0x01,0x2C give 300, and bytes 0xFF,0xFE give -2. Values above 32767 come
         /// back negative, and every caller stores the result as int with that sign.
         /// </summary>
-        private int GetIntFromByte(byte[] values, int startSddr)
+        private int GetIntFromByte(byte[] values, int startAddr)
         {
-            byte[] str = GetBytesByLength(values, startSddr, 2);
+            byte[] str = GetBytesByLength(values, startAddr, 2);
             var str1 = new byte[str.Length];
             for (int i = 0; i < str.Length; i++)
             {
@@ -2554,9 +2554,9 @@ namespace OffLineStation
         /// Reads a 4-byte IEEE single stored high byte first. The bytes are fully reversed before
         /// conversion. As with GetIntFromByte, the start offset plus 4 must stay inside the buffer.
         /// </summary>
-        private float GetFloatFromByte(byte[] values, int startSddr)
+        private float GetFloatFromByte(byte[] values, int startAddr)
         {
-            byte[] str = GetBytesByLength(values, startSddr, 4);
+            byte[] str = GetBytesByLength(values, startAddr, 4);
             var str1 = new byte[str.Length];
             for (int i = 0; i < str.Length; i++)
             {
