@@ -485,7 +485,7 @@ namespace OffLineStation
                         TxtWeek.Text = week;
                         btnStart.Background = isWorkenable ? Brushes.LimeGreen : Brushes.Gray;
                         lightTrayExists.Background = iPallet ? new SolidColorBrush(Colors.Lime) : new SolidColorBrush(Colors.Gray);
-                        PalletRelase.Background = isPalletBlockOut ? new SolidColorBrush(Colors.Lime) : new SolidColorBrush(Colors.Gray);
+                        PalletBlockOut.Background = isPalletBlockOut ? new SolidColorBrush(Colors.Lime) : new SolidColorBrush(Colors.Gray);
 
                         // While the hot-test input is on, bit 4.4 is written every second. It is
                         // cleared on pallet release or on stop.
@@ -495,11 +495,11 @@ namespace OffLineStation
                         }
                         if (isPalletRelase)
                         {
-                            Palletout.Background = new SolidColorBrush(Colors.Lime);
+                            PalletReleased.Background = new SolidColorBrush(Colors.Lime);
                         }
                         else
                         {
-                            Palletout.Background = new SolidColorBrush(Colors.Gray);
+                            PalletReleased.Background = new SolidColorBrush(Colors.Gray);
                         }
 
                         // Any res other than 0 is shown as disconnected, while the other methods
@@ -978,23 +978,23 @@ namespace OffLineStation
                                 continue;
                             }
                             var recipeDmcList = Iservice.DmcDataChecks(isOffLine.Item3.ObjectID);
-                            foreach (var tDmcList in recipeDmcList.Item1)
+                            foreach (var targetDmc in recipeDmcList.Item1)
                             {
                                 // The pick-up pallet station is excluded from the DMC comparison.
-                                if (tDmcList.AfoId == (int)EmAfoId.PickUpPallet)//拉取工装板工位不核对DMC数值
+                                if (targetDmc.AfoId == (int)EmAfoId.PickUpPallet)//拉取工装板工位不核对DMC数值
                                 {
                                     continue;
                                 }
-                                if (tDmcList.Alt1Value.IsNullOrEmpty() && tDmcList.Alt2Value.IsNullOrEmpty() && tDmcList.StdValue.IsNullOrEmpty())
+                                if (targetDmc.Alt1Value.IsNullOrEmpty() && targetDmc.Alt2Value.IsNullOrEmpty() && targetDmc.StdValue.IsNullOrEmpty())
                                 {
                                     continue;
                                 }
-                                var checkDmcDatas = recipeDmcList.Item2.Where(w => w.AfoId == tDmcList.AfoId && w.JobNo == tDmcList.JobNo).ToList();
+                                var checkDmcDatas = recipeDmcList.Item2.Where(w => w.AfoId == targetDmc.AfoId && w.JobNo == targetDmc.JobNo).ToList();
                                 if (checkDmcDatas == null || checkDmcDatas.Count == 0)
                                 {
-                                    var afoName = afos.FirstOrDefault(w => w.AFOID == tDmcList.AfoId);
+                                    var afo = afos.FirstOrDefault(w => w.AFOID == targetDmc.AfoId);
                                     isOffLine.Item3.AllDMC = "NOK";
-                                    string DmcErrorMsg = $" can not find DMCData from AFO [{afoName.AFOStation}] and JobNo[{tDmcList.JobNo}]";
+                                    string DmcErrorMsg = $" can not find DMCData from AFO [{afo.AFOStation}] and JobNo[{targetDmc.JobNo}]";
                                     isOffLine.Item3.Remark = DmcErrorMsg;
                                     Iservice.UpdateCheckDmcData(isOffLine.Item3);
                                     // A DMC mismatch marks this object NOK and ends the whole
@@ -1005,13 +1005,13 @@ namespace OffLineStation
                             }
                             foreach (var dmc in recipeDmcList.Item2)
                             {
-                                var tDmcList = recipeDmcList.Item1.FirstOrDefault(w => w.AfoId == dmc.AfoId && w.JobNo == dmc.JobNo);
-                                var afoName = afos.FirstOrDefault(w => w.AFOID == dmc.AfoId);
+                                var targetDmc = recipeDmcList.Item1.FirstOrDefault(w => w.AfoId == dmc.AfoId && w.JobNo == dmc.JobNo);
+                                var afo = afos.FirstOrDefault(w => w.AFOID == dmc.AfoId);
                                 string errMsg = "";
-                                if (tDmcList == null)
+                                if (targetDmc == null)
                                 {
                                     isOffLine.Item3.AllDMC = "NOK";
-                                    errMsg = $"[{dmc.DMCResult}] can not find targetDMC from AFO [{afoName.AFOStation}] and JobNo[{dmc.JobNo}]";
+                                    errMsg = $"[{dmc.DMCResult}] can not find targetDMC from AFO [{afo.AFOStation}] and JobNo[{dmc.JobNo}]";
                                     isOffLine.Item3.Remark = errMsg;
                                     Iservice.UpdateCheckDmcData(isOffLine.Item3);
                                     return;
@@ -1021,20 +1021,20 @@ namespace OffLineStation
                                 // the scanned code. For example, target "AB*12" becomes "AB12" and
                                 // matches "XAB12Y". Standard, alt1 and alt2 are tried in turn, and
                                 // empty ones are ignored.
-                                if (tDmcList.StdValue.Trim() != "" && dmcValue.Contains(tDmcList.StdValue.Replace("*", "")))
+                                if (targetDmc.StdValue.Trim() != "" && dmcValue.Contains(targetDmc.StdValue.Replace("*", "")))
                                 {
                                     continue;
                                 }
-                                if (tDmcList.Alt1Value.Trim() != "" && dmcValue.Contains(tDmcList.Alt1Value.Replace("*", "")))
+                                if (targetDmc.Alt1Value.Trim() != "" && dmcValue.Contains(targetDmc.Alt1Value.Replace("*", "")))
                                 {
                                     continue;
                                 }
-                                if (tDmcList.Alt2Value.Trim() != "" && dmcValue.Contains(tDmcList.Alt2Value.Replace("*", "")))
+                                if (targetDmc.Alt2Value.Trim() != "" && dmcValue.Contains(targetDmc.Alt2Value.Replace("*", "")))
                                 {
                                     continue;
                                 }
                                 isOffLine.Item3.AllDMC = "NOK";
-                                errMsg = $"[{dmc.DMCResult}] can not match all tadgetDMC  on AFO [{afoName.AFOStation}] and JobNo[{dmc.JobNo}]";
+                                errMsg = $"[{dmc.DMCResult}] can not match all tadgetDMC  on AFO [{afo.AFOStation}] and JobNo[{dmc.JobNo}]";
                                 isOffLine.Item3.Remark = errMsg;
                                 Iservice.UpdateCheckDmcData(isOffLine.Item3);
                                 return; ;
@@ -1443,13 +1443,13 @@ namespace OffLineStation
 
 
                     string strOperatorID = GetStringFromByte(values, tempOffset2, 20);
-                    string cycleTimeDate = GetStringFromByte(values, tempOffset2 + 24, 14);
-                    int strCycleTime = GetIntFromByte(values, tempOffset2 + 38);
+                    string completedTimeText = GetStringFromByte(values, tempOffset2 + 24, 14);
+                    int cycleTime = GetIntFromByte(values, tempOffset2 + 38);
 
                     string strDate = string.Empty;
-                    if (cycleTimeDate != null)
+                    if (completedTimeText != null)
                     {
-                        char[] arrDate = cycleTimeDate.ToCharArray();
+                        char[] arrDate = completedTimeText.ToCharArray();
                         if (arrDate != null && arrDate.Length >= 14)
                         {
                             strDate = GetStrFromCharArray(arrDate);
@@ -1475,7 +1475,7 @@ namespace OffLineStation
 
                     tblRecAfoStatusData.Offset = tempOffset1;
                     tblRecAfoStatusData.OperatorID = strOperatorID.Replace("\0", "");
-                    tblRecAfoStatusData.CycleTime = strCycleTime;
+                    tblRecAfoStatusData.CycleTime = cycleTime;
                     tblRecAfoStatusData.AfoId = afo.AFOID;
                     tblRecAfoStatusData.OK = bOK;
                     tblRecAfoStatusData.NOK = bNOK;
@@ -2081,9 +2081,9 @@ namespace OffLineStation
             finishFlag = 0;
             // Each record starts with two marker bytes two positions before the type byte. The
             // fixed fields below are all read relative to the marker position.
-            byte temp1 = values[qualityAdress - 2];
-            byte temp2 = values[qualityAdress - 1];
-            if (temp1 == 0x46 && temp2 == 0x45)
+            byte marker1 = values[qualityAdress - 2];
+            byte marker2 = values[qualityAdress - 1];
+            if (marker1 == 0x46 && marker2 == 0x45)
             {
                 // On a marker match, the position is moved back onto the marker. Both the stored
                 // Offset and the field offsets (+2 type, +3 job, +4 text id, +6 AFO, and so on)
@@ -2142,9 +2142,9 @@ namespace OffLineStation
         private void FrictionTestData(byte[] values, byte OperatingId, out int finishFlag, ref int qualityAdress, bool isReStore = false)
         {
             finishFlag = 0;
-            byte temp1 = values[qualityAdress - 2];
-            byte temp2 = values[qualityAdress - 1];
-            if (temp1 == 0x46 && temp2 == 0x45)
+            byte marker1 = values[qualityAdress - 2];
+            byte marker2 = values[qualityAdress - 1];
+            if (marker1 == 0x46 && marker2 == 0x45)
             {
                 qualityAdress = qualityAdress - 2;
             }
@@ -2203,9 +2203,9 @@ namespace OffLineStation
         private void OilData(byte[] values, byte OperatingId, out int finishFlag, ref int qualityAdress, bool isReStore = false)
         {
             finishFlag = 0;
-            byte temp1 = values[qualityAdress - 2];
-            byte temp2 = values[qualityAdress - 1];
-            if (temp1 == 0x46 && temp2 == 0x45)
+            byte marker1 = values[qualityAdress - 2];
+            byte marker2 = values[qualityAdress - 1];
+            if (marker1 == 0x46 && marker2 == 0x45)
             {
                 qualityAdress = qualityAdress - 2;
             }
@@ -2265,9 +2265,9 @@ namespace OffLineStation
         private void QdataDmcData(byte[] values, out int finishFlag, ref int qualityAdress, bool isReStore = false)
         {
             finishFlag = 0;
-            byte temp1 = values[qualityAdress - 2];
-            byte temp2 = values[qualityAdress - 1];
-            if (temp1 == 0x46 && temp2 == 0x45)
+            byte marker1 = values[qualityAdress - 2];
+            byte marker2 = values[qualityAdress - 1];
+            if (marker1 == 0x46 && marker2 == 0x45)
             {
                 qualityAdress = qualityAdress - 2;
             }
@@ -2297,9 +2297,9 @@ namespace OffLineStation
         private void PressingData(byte[] values, byte OperatingId, out int finishFlag, ref int qualityAdress, bool isReStore = false)
         {
             finishFlag = 0;
-            byte temp1 = values[qualityAdress - 2];
-            byte temp2 = values[qualityAdress - 1];
-            if (temp1 == 0x46 && temp2 == 0x45)
+            byte marker1 = values[qualityAdress - 2];
+            byte marker2 = values[qualityAdress - 1];
+            if (marker1 == 0x46 && marker2 == 0x45)
             {
                 qualityAdress = qualityAdress - 2;
             }
@@ -2356,9 +2356,9 @@ namespace OffLineStation
         private void LeakTest(byte[] values, byte OperatingId, out int finishFlag, ref int qualityAdress, bool isReStore = false)
         {
             finishFlag = 0;
-            byte temp1 = values[qualityAdress - 2];
-            byte temp2 = values[qualityAdress - 1];
-            if (temp1 == 0x46 && temp2 == 0x45)
+            byte marker1 = values[qualityAdress - 2];
+            byte marker2 = values[qualityAdress - 1];
+            if (marker1 == 0x46 && marker2 == 0x45)
             {
                 qualityAdress = qualityAdress - 2;
             }
@@ -2416,9 +2416,9 @@ namespace OffLineStation
         private void ScrewDriver(byte[] values, byte OperatingId, out int finishFlag, ref int qualityAdress, bool isReStore = false)
         {
             finishFlag = 0;
-            byte temp1 = values[qualityAdress - 2];
-            byte temp2 = values[qualityAdress - 1];
-            if (temp1 == 0x46 && temp2 == 0x45)
+            byte marker1 = values[qualityAdress - 2];
+            byte marker2 = values[qualityAdress - 1];
+            if (marker1 == 0x46 && marker2 == 0x45)
             {
                 qualityAdress = qualityAdress - 2;
             }
@@ -2529,8 +2529,8 @@ namespace OffLineStation
         }
         private string GetStringFromByte(byte[] values, int startAddr, int len)
         {
-            byte[] str = GetBytesByLength(values, startAddr, len);
-            return Encoding.Default.GetString(str);
+            byte[] bytes = GetBytesByLength(values, startAddr, len);
+            return Encoding.Default.GetString(bytes);
         }
         /// <summary>
         /// Reads a 16-bit signed value stored high byte first, so the two bytes are swapped before
@@ -2540,14 +2540,14 @@ namespace OffLineStation
         /// </summary>
         private int GetIntFromByte(byte[] values, int startAddr)
         {
-            byte[] str = GetBytesByLength(values, startAddr, 2);
-            var str1 = new byte[str.Length];
-            for (int i = 0; i < str.Length; i++)
+            byte[] bytes = GetBytesByLength(values, startAddr, 2);
+            var reversed = new byte[bytes.Length];
+            for (int i = 0; i < bytes.Length; i++)
             {
-                str1[i] = str[str.Length - i - 1];
+                reversed[i] = bytes[bytes.Length - i - 1];
 
             }
-            return BitConverter.ToInt16(str1, 0);
+            return BitConverter.ToInt16(reversed, 0);
         }
 
         /// <summary>
@@ -2556,19 +2556,19 @@ namespace OffLineStation
         /// </summary>
         private float GetFloatFromByte(byte[] values, int startAddr)
         {
-            byte[] str = GetBytesByLength(values, startAddr, 4);
-            var str1 = new byte[str.Length];
-            for (int i = 0; i < str.Length; i++)
+            byte[] bytes = GetBytesByLength(values, startAddr, 4);
+            var reversed = new byte[bytes.Length];
+            for (int i = 0; i < bytes.Length; i++)
             {
 
-                str1[i] = str[str.Length - i - 1];
+                reversed[i] = bytes[bytes.Length - i - 1];
             }
 
-            return BitConverter.ToSingle(str1, 0);
+            return BitConverter.ToSingle(reversed, 0);
         }
         /// <summary>
         /// Returns null instead of throwing for any text DateTime.Parse rejects, including null.
-        /// Parsing follows the current culture, which GetWeekOfYear sets.
+        /// Parsing follows the thread's current culture.
         /// </summary>
         private DateTime? IsDateTime(string str)
         {
@@ -2720,24 +2720,24 @@ namespace OffLineStation
                                 Iservice.UpdateCheckDmcData(objData);
                                 return;
                             }
-                            foreach (var tDmcList in recipeDmcResult.Item1)
+                            foreach (var targetDmc in recipeDmcResult.Item1)
                             {
-                                if (tDmcList.AfoId == (int)EmAfoId.PickUpPallet)//拉取工装板工位不核对DMC数值
+                                if (targetDmc.AfoId == (int)EmAfoId.PickUpPallet)//拉取工装板工位不核对DMC数值
                                 {
                                     continue;
                                 }
-                                if (tDmcList.Alt1Value.Trim() == "" && tDmcList.Alt2Value.Trim() == "" && tDmcList.StdValue.Trim() == "")
+                                if (targetDmc.Alt1Value.Trim() == "" && targetDmc.Alt2Value.Trim() == "" && targetDmc.StdValue.Trim() == "")
                                 {
                                     continue;
                                 }
-                                var checkDmcDatas = recipeDmcResult.Item2.Where(w => w.AfoId == tDmcList.AfoId && w.JobNo == tDmcList.JobNo).ToList();
+                                var checkDmcDatas = recipeDmcResult.Item2.Where(w => w.AfoId == targetDmc.AfoId && w.JobNo == targetDmc.JobNo).ToList();
                                 if (checkDmcDatas == null || checkDmcDatas.Count == 0)
                                 {
-                                    var afoName = afos.FirstOrDefault(w => w.AFOID == tDmcList.AfoId);
+                                    var afo = afos.FirstOrDefault(w => w.AFOID == targetDmc.AfoId);
                                     plc?.WriteBit(CalrilioTagStationPlc.TagAddr.orderComlete, 4, 5, false);
                                     plc?.WriteBit(CalrilioTagStationPlc.TagAddr.orderComlete, 4, 6, true);
                                     objData.AllDMC = "NOK";
-                                    string DmcErrorMsg = $" can not find DMCData from AFO [{afoName.AFOStation}] and JobNo[{tDmcList.JobNo}]";
+                                    string DmcErrorMsg = $" can not find DMCData from AFO [{afo.AFOStation}] and JobNo[{targetDmc.JobNo}]";
                                     objData.Remark = DmcErrorMsg;
                                     Iservice.UpdateCheckDmcData(objData);
                                     return;
@@ -2746,15 +2746,15 @@ namespace OffLineStation
                             }
                             foreach (var dmc in recipeDmcResult.Item2)
                             {
-                                var tDmcList = recipeDmcResult.Item1.FirstOrDefault(w => w.AfoId == dmc.AfoId && w.JobNo == dmc.JobNo);
-                                var afoName = afos.FirstOrDefault(w => w.AFOID == dmc.AfoId);
+                                var targetDmc = recipeDmcResult.Item1.FirstOrDefault(w => w.AfoId == dmc.AfoId && w.JobNo == dmc.JobNo);
+                                var afo = afos.FirstOrDefault(w => w.AFOID == dmc.AfoId);
                                 string errMsg = "";
-                                if (tDmcList == null)
+                                if (targetDmc == null)
                                 {
                                     plc?.WriteBit(CalrilioTagStationPlc.TagAddr.orderComlete, 4, 5, false);
                                     plc?.WriteBit(CalrilioTagStationPlc.TagAddr.orderComlete, 4, 6, true);
                                     objData.AllDMC = "NOK";
-                                    errMsg = $"[{dmc.DMCResult}] can not find targetDMC from AFO [{afoName.AFOStation}] and JobNo[{dmc.JobNo}]";
+                                    errMsg = $"[{dmc.DMCResult}] can not find targetDMC from AFO [{afo.AFOStation}] and JobNo[{dmc.JobNo}]";
                                     objData.Remark = errMsg;
                                     Iservice.UpdateCheckDmcData(objData);
                                     return;
@@ -2763,15 +2763,15 @@ namespace OffLineStation
                                 // Same substring rule as in ReStoreData: '*' is dropped from each
                                 // non-empty target, and any one of standard, alt1 or alt2 matching
                                 // is enough.
-                                if (tDmcList.StdValue.Trim() != "" && dmcValue.Contains(tDmcList.StdValue.Replace("*", "")))
+                                if (targetDmc.StdValue.Trim() != "" && dmcValue.Contains(targetDmc.StdValue.Replace("*", "")))
                                 {
                                     continue;
                                 }
-                                if (tDmcList.Alt1Value.Trim() != "" && dmcValue.Contains(tDmcList.Alt1Value.Replace("*", "")))
+                                if (targetDmc.Alt1Value.Trim() != "" && dmcValue.Contains(targetDmc.Alt1Value.Replace("*", "")))
                                 {
                                     continue;
                                 }
-                                if (tDmcList.Alt2Value.Trim() != "" && dmcValue.Contains(tDmcList.Alt2Value.Replace("*", "")))
+                                if (targetDmc.Alt2Value.Trim() != "" && dmcValue.Contains(targetDmc.Alt2Value.Replace("*", "")))
                                 {
                                     continue;
                                 }
@@ -2779,7 +2779,7 @@ namespace OffLineStation
                                 plc?.WriteBit(CalrilioTagStationPlc.TagAddr.orderComlete, 4, 6, true);
                                 WriteInfoLog(" write AllDmcCheck Nok To PLC", 1, true);
                                 objData.AllDMC = "NOK";
-                                errMsg = $"[{dmc.DMCResult}] can not match all tadgetDMC  on AFO [{afoName.AFOStation}] and JobNo[{dmc.JobNo}]";
+                                errMsg = $"[{dmc.DMCResult}] can not match all tadgetDMC  on AFO [{afo.AFOStation}] and JobNo[{dmc.JobNo}]";
                                 objData.Remark = errMsg;
                                 var errReturn = Iservice.UpdateCheckDmcData(objData);
                                 if (errReturn.Item1)
@@ -3095,9 +3095,9 @@ namespace OffLineStation
             // The year's week 1 counts only if 1 January falls in the same week as 5 January.
             // Otherwise the week numbers are shifted down by one, and dates before the first full
             // week return 0.
-            DateTime firstMondayOfYear = firstOfYear.AddDays(4);
-            int mondayWeek = cal.GetWeekOfYear(firstMondayOfYear, rule, firstDayOfWeek);
-            bool isFirstWeekOfYear = (firstWeek == mondayWeek);
+            DateTime fifthDay = firstOfYear.AddDays(4);
+            int fifthDayWeek = cal.GetWeekOfYear(fifthDay, rule, firstDayOfWeek);
+            bool isFirstWeekOfYear = (firstWeek == fifthDayWeek);
             int weekOfYear = cal.GetWeekOfYear(date, rule, firstDayOfWeek);
             return (isFirstWeekOfYear ? weekOfYear : weekOfYear - 1);
         }

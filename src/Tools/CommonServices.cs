@@ -32,15 +32,15 @@ namespace OffLineStation.Tools
             var engineType = tblRecObject.EngineNumber.Substring(0, 3);
             // Only the leading three-character prefix is removed; a repeat later in the number
             // stays.
-            var strEngineType = tblRecObject.EngineNumber.Substring(3);
-            string engineSerialNumber = engineType + " " + StrInsertSpace(strEngineType);
+            var serial = tblRecObject.EngineNumber.Substring(3);
+            string engineSerialNumber = engineType + " " + StrInsertSpace(serial);
             string date = tblRecObject.UnLoadingTimestamp.Value.ToString("dd.MM.yy");
             string time = tblRecObject.UnLoadingTimestamp.Value.ToString("HH:mm ss");
             // Only one leading zero is removed: "007" becomes "07".
             string sortNo = TrimLeftZero(tblRecObject.SortNr);
             // The check character is computed over this exact string, so the "0" prefix and "05"
             // suffix must not change without reprinting matching codes.
-            string barcode = "0" + strEngineType + sortNo + "05";
+            string barcode = "0" + serial + sortNo + "05";
 
             // Every character of the barcode must fall in the 43-symbol set, or ValidateRules
             // throws and no label is produced.
@@ -65,11 +65,11 @@ namespace OffLineStation.Tools
             if (!File.Exists(templatePath))
                 return null;
             string data = File.ReadAllText(templatePath);
-            string oddString = GetEngineModule(tblRecObject);
+            string engineModule = GetEngineModule(tblRecObject);
 
             string template = GetTemplate(data, new List<KeyValuePair<string, string>>()
             {
-                new KeyValuePair<string, string>("Barcode", oddString),
+                new KeyValuePair<string, string>("Barcode", engineModule),
             });
             return template + NewLine;
         }
@@ -86,12 +86,12 @@ namespace OffLineStation.Tools
 
             var engineType = tblRecObject.EngineNumber.Substring(0, 3);
             var crankValue = recUnitData.CrankShaftSensor;
-            var strEngineType = tblRecObject.EngineNumber.Substring(3);
-            string engineSerialNumber = engineType + " " + StrInsertSpace(strEngineType);
+            var serial = tblRecObject.EngineNumber.Substring(3);
+            string engineSerialNumber = engineType + " " + StrInsertSpace(serial);
             string date = tblRecObject.UnLoadingTimestamp.Value.ToString("dd.MM.yy");
             string time = tblRecObject.UnLoadingTimestamp.Value.ToString("HH:mm ss");
             string sortNo = TrimLeftZero(tblRecObject.SortNr);
-            string barcode = "0" + strEngineType + sortNo + "05";
+            string barcode = "0" + serial + sortNo + "05";
 
             string rule = ValidateRules(barcode);
 
@@ -117,10 +117,10 @@ namespace OffLineStation.Tools
             if (!File.Exists(templatePath))
                 return null;
             string data = File.ReadAllText(templatePath);
-            string oddString = GetEngineModule(tblRecObject);
+            string engineModule = GetEngineModule(tblRecObject);
             // Asterisks are stripped from each offset value; any of these fields being null throws
             // here.
-            string qr = oddString + "&" + recUnitData.CrankShaftSensor.Replace("*", "") 
+            string qr = engineModule + "&" + recUnitData.CrankShaftSensor.Replace("*", "") 
                         + "&" + recUnitData.CamCylinder1.Replace("*", "")
                         + "&" + recUnitData.CamCylinder2.Replace("*", "")
                         + "&" + recUnitData.CamCylinder3.Replace("*", "")
@@ -130,7 +130,7 @@ namespace OffLineStation.Tools
 
             string template = GetTemplate(data, new List<KeyValuePair<string, string>>()
             {
-                new KeyValuePair<string, string>("Module", oddString),
+                new KeyValuePair<string, string>("Module", engineModule),
                 new KeyValuePair<string, string>("QRcode", qr),
                 new KeyValuePair<string, string>("CrankOffsetValue", recUnitData.CrankShaftSensor.Replace("*","")),
                 new KeyValuePair<string, string>("Number1", recUnitData.CamCylinder1.Replace("*", "")),
@@ -152,7 +152,7 @@ namespace OffLineStation.Tools
         {
             var engineType = tblRecObject.EngineNumber.Substring(0, 3);
             var pre = "005" + engineType + " ";
-            var strEngineType = tblRecObject.EngineNumber.Substring(3);
+            var serial = tblRecObject.EngineNumber.Substring(3);
             // The week number must be computed before the year is read, because GetWeekNumber may
             // move barCodeYear back by one.
             var weekNo = GetWeekNumber(tblRecObject.UnLoadingTimestamp.Value).ToString().PadLeft(2, '0');
@@ -162,11 +162,10 @@ namespace OffLineStation.Tools
             int dayNo = (int)tblRecObject.UnLoadingTimestamp.Value.DayOfWeek;
             // DayOfWeek gives Sunday as 0; it is mapped to 7 so Monday to Sunday print as 1 to 7.
             var day = (dayNo == 0 ? 7 : dayNo).ToString();
-            var barCode = strEngineType + "II" + year + weekNo + day;
+            var barCode = serial + "II" + year + weekNo + day;
 
             string rule = ValidateRules(pre + barCode);
-            string oddString = pre + barCode + rule;
-            return oddString;
+            return pre + barCode + rule;
         }
         /// <summary>
         /// Removes at most one leading '0'; null and empty strings are returned unchanged.
@@ -357,32 +356,31 @@ namespace OffLineStation.Tools
         }
         private static int GetWeekOfYear(DateTime date)
         {
-            int j = date.Year;
             // The zh-CN week rule is read from its own CultureInfo; the calling thread's culture
             // is left as it is.
             CultureInfo culture = new CultureInfo("zh-CN");
-            DateTime firstDay = new DateTime(j, 1, 1);
+            DateTime firstDay = new DateTime(date.Year, 1, 1);
             System.Globalization.Calendar calendar = culture.Calendar;
             System.Globalization.CalendarWeekRule weekRule = culture.DateTimeFormat.CalendarWeekRule;
             DayOfWeek firstDayOfWeek = culture.DateTimeFormat.FirstDayOfWeek;
             int firstWeek = calendar.GetWeekOfYear(firstDay, weekRule, firstDayOfWeek);
             // The offset is relative to January 1; if it is still in the same week, January 1
             // starts week 1, otherwise counts drop by one.
-            DateTime firstDayOfNextYear = firstDay.AddDays(4);
-            int firstWeekOfNextYear = calendar.GetWeekOfYear(firstDayOfNextYear, weekRule, firstDayOfWeek);
-            bool isFirstWeekOfYear = firstWeek == firstWeekOfNextYear;
+            DateTime fifthDay = firstDay.AddDays(4);
+            int fifthDayWeek = calendar.GetWeekOfYear(fifthDay, weekRule, firstDayOfWeek);
+            bool isFirstWeekOfYear = firstWeek == fifthDayWeek;
             int result = calendar.GetWeekOfYear(date, weekRule, firstDayOfWeek);
             result = isFirstWeekOfYear ? result : result - 1;
             return result;
         }
         private static int GetLastWeekOfYear(int year)
         {
-            DateTime firstDay = new DateTime(year, 12, 31);
+            DateTime lastDay = new DateTime(year, 12, 31);
             CultureInfo culture = new CultureInfo("zh-CN");
             System.Globalization.Calendar calendar = culture.Calendar;
             System.Globalization.CalendarWeekRule weekRule = culture.DateTimeFormat.CalendarWeekRule;
             DayOfWeek firstDayOfWeek = culture.DateTimeFormat.FirstDayOfWeek;
-            int lastWeek = calendar.GetWeekOfYear(firstDay, weekRule, firstDayOfWeek);
+            int lastWeek = calendar.GetWeekOfYear(lastDay, weekRule, firstDayOfWeek);
             return lastWeek;
         }
         /// <summary>
