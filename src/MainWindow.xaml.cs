@@ -39,11 +39,11 @@ namespace OffLineStation
         private IOffLineStationServices Iservice;
         private ISCADAServices services = new SCADAServices();  
         private bool isHeartBeat = false;
-        private bool iPallet = false;
+        private bool isPalletPresent = false;
         private bool isHotTest = false;
         private bool isHotTestFlag = false;
         private bool isPlcRequest = false;
-        private bool isPalletRelase = false;
+        private bool isPalletReleased = false;
         private bool isPalletBlockOut = false;
         private bool isTestHeartPc = false;
         private bool isHeartPc = false;
@@ -208,7 +208,7 @@ namespace OffLineStation
             monitorChange.IsHotTest = false;
             monitorChange.OnHotTestValueChanged += ValueChange_HotTest;//热试车监控器
             monitorChange.IsPalletReleased = false;
-            monitorChange.OnPalletReleasedValueChanged += ValueChange_Relased;//工装板开锁监控器
+            monitorChange.OnPalletReleasedValueChanged += ValueChange_Released;//工装板开锁监控器
         }
         #region  值变化 触发方法
         /// <summary>
@@ -271,9 +271,9 @@ namespace OffLineStation
         /// </summary>
         /// <param name="sender"></param>
         /// <param name="e"></param>
-        private void ValueChange_Relased(object sender, EventArgs e)
+        private void ValueChange_Released(object sender, EventArgs e)
         {
-            if (isPalletRelase)
+            if (isPalletReleased)
             {
                 // Pallet release resets the handshake bits 4.2, 4.3, 4.4 and 4.7 and the result
                 // byte 5 so the next pallet starts clean, and it reopens collection.
@@ -484,7 +484,7 @@ namespace OffLineStation
                         TxtTime.Text = DateTime.Now.ToString("HH:mm:ss");
                         TxtWeek.Text = week;
                         btnStart.Background = isWorkenable ? Brushes.LimeGreen : Brushes.Gray;
-                        lightTrayExists.Background = iPallet ? new SolidColorBrush(Colors.Lime) : new SolidColorBrush(Colors.Gray);
+                        lightTrayExists.Background = isPalletPresent ? new SolidColorBrush(Colors.Lime) : new SolidColorBrush(Colors.Gray);
                         PalletBlockOut.Background = isPalletBlockOut ? new SolidColorBrush(Colors.Lime) : new SolidColorBrush(Colors.Gray);
 
                         // While the hot-test input is on, bit 4.4 is written every second. It is
@@ -493,7 +493,7 @@ namespace OffLineStation
                         {
                             plc?.WriteBit(CalrilioTagStationPlc.TagAddr.orderComlete, 4, 4, true);
                         }
-                        if (isPalletRelase)
+                        if (isPalletReleased)
                         {
                             PalletReleased.Background = new SolidColorBrush(Colors.Lime);
                         }
@@ -617,9 +617,9 @@ namespace OffLineStation
                 return;
             }
             plc?.ReadBit(CalrilioTagStationPlc.TagAddr.orderComlete, 0, 0, ref isHeartBeat);
-            plc?.ReadBit(CalrilioTagStationPlc.TagAddr.orderComlete, 0, 1, ref iPallet);
+            plc?.ReadBit(CalrilioTagStationPlc.TagAddr.orderComlete, 0, 1, ref isPalletPresent);
             plc?.ReadBit(CalrilioTagStationPlc.TagAddr.orderComlete, 0, 2, ref isPlcRequest);
-            plc?.ReadBit(CalrilioTagStationPlc.TagAddr.orderComlete, 0, 4, ref isPalletRelase);
+            plc?.ReadBit(CalrilioTagStationPlc.TagAddr.orderComlete, 0, 4, ref isPalletReleased);
             plc?.ReadBit(CalrilioTagStationPlc.TagAddr.orderComlete, 0, 5, ref isPalletBlockOut);
             plc?.ReadBit(CalrilioTagStationPlc.TagAddr.orderComlete, 4, 1, ref isWorkenable);
             plc?.ReadBit(CalrilioTagStationPlc.TagAddr.orderComlete, 0, 6, ref isHotTest);
@@ -631,7 +631,7 @@ namespace OffLineStation
             monitorChange.IsRequest = isPlcRequest;
             monitorChange.IsHotTest = isHotTest;
             monitorChange.IsWorkEnable = isWorkenable;
-            monitorChange.IsPalletReleased = isPalletRelase;
+            monitorChange.IsPalletReleased = isPalletReleased;
         }
 
         /// <summary>
@@ -770,7 +770,7 @@ namespace OffLineStation
                 return;
             }
 
-            var isOffLine = Iservice.OffLineComfim(objectResult.Item2,
+            var saveResult = Iservice.OffLineComfim(objectResult.Item2,
                     unitDataResult.Item2,
                     DmcResult.Item2,
                     targetDmcResult.Item2,
@@ -785,13 +785,13 @@ namespace OffLineStation
                     qualityDataResult.Item7);
             // On a successful save, the object returned by the service is passed on so the DMC
             // check updates that stored record.
-            if (isOffLine.Item1 && isDbConnect)
+            if (saveResult.Item1 && isDbConnect)
             {
                 WriteInfoLog(" Store TagData complete", 1, true);
                 // 写文件
                 Task.Factory.StartNew(() =>
                 {
-                    SaveTxt(values, isOffLine.Item3, true);
+                    SaveTxt(values, saveResult.Item3, true);
 
                 }, TaskCreationOptions.LongRunning);
 
@@ -943,7 +943,7 @@ namespace OffLineStation
                         var qualityDataResult = ReadStationJobDataFromTxt(values, true);
                         //写数据数据库
 
-                        var isOffLine = Iservice.OffLineComfim(objectResult.Item2,
+                        var saveResult = Iservice.OffLineComfim(objectResult.Item2,
                             unitDataResult.Item2,
                             DmcResult.Item2,
                             targetDmcResult.Item2,
@@ -956,28 +956,28 @@ namespace OffLineStation
                             qualityDataResult.Item5,
                             qualityDataResult.Item6,
                             qualityDataResult.Item7);
-                        if (isOffLine.Item1)
+                        if (saveResult.Item1)
                         {
                             // A successfully imported file is moved into the success or
                             // success-with-error year/month folder, depending on whether any
                             // reader raised reErrorByte for it.
-                            string Romepath = strRomotePath + (k == 0 ? strNotHotPath : strHotPath) + (reErrorByte == 0 ? "\\MobySuccess\\" : "\\MobySuccessWithError\\") + DateTime.Now.Year.ToString() + "\\" + DateTime.Now.Month.ToString();
-                            if (!Directory.Exists(Romepath))
+                            string successPath = strRomotePath + (k == 0 ? strNotHotPath : strHotPath) + (reErrorByte == 0 ? "\\MobySuccess\\" : "\\MobySuccessWithError\\") + DateTime.Now.Year.ToString() + "\\" + DateTime.Now.Month.ToString();
+                            if (!Directory.Exists(successPath))
                             {
-                                Directory.CreateDirectory(Romepath);
+                                Directory.CreateDirectory(successPath);
                             }
-                            var toFile = Romepath + "\\" + item.Name;
+                            var toFile = successPath + "\\" + item.Name;
                             File.Move(item.FullName, toFile);
                             WriteInfoLog(" ReStore TagData Complete", 1, true);
                             reErrorByte = 0;
 
                             // The DMC check below needs the stored object. Files whose save
                             // returned no object are only moved.
-                            if (isOffLine.Item3 is null)
+                            if (saveResult.Item3 is null)
                             {
                                 continue;
                             }
-                            var recipeDmcList = Iservice.DmcDataChecks(isOffLine.Item3.ObjectID);
+                            var recipeDmcList = Iservice.DmcDataChecks(saveResult.Item3.ObjectID);
                             foreach (var targetDmc in recipeDmcList.Item1)
                             {
                                 // The pick-up pallet station is excluded from the DMC comparison.
@@ -993,10 +993,10 @@ namespace OffLineStation
                                 if (checkDmcDatas == null || checkDmcDatas.Count == 0)
                                 {
                                     var afo = afos.FirstOrDefault(w => w.AFOID == targetDmc.AfoId);
-                                    isOffLine.Item3.AllDMC = "NOK";
+                                    saveResult.Item3.AllDMC = "NOK";
                                     string DmcErrorMsg = $" can not find DMCData from AFO [{afo.AFOStation}] and JobNo[{targetDmc.JobNo}]";
-                                    isOffLine.Item3.Remark = DmcErrorMsg;
-                                    Iservice.UpdateCheckDmcData(isOffLine.Item3);
+                                    saveResult.Item3.Remark = DmcErrorMsg;
+                                    Iservice.UpdateCheckDmcData(saveResult.Item3);
                                     // A DMC mismatch marks this object NOK and ends the whole
                                     // restore run, so later files in the folder wait for the next
                                     // start.
@@ -1010,10 +1010,10 @@ namespace OffLineStation
                                 string errMsg = "";
                                 if (targetDmc == null)
                                 {
-                                    isOffLine.Item3.AllDMC = "NOK";
+                                    saveResult.Item3.AllDMC = "NOK";
                                     errMsg = $"[{dmc.DMCResult}] can not find targetDMC from AFO [{afo.AFOStation}] and JobNo[{dmc.JobNo}]";
-                                    isOffLine.Item3.Remark = errMsg;
-                                    Iservice.UpdateCheckDmcData(isOffLine.Item3);
+                                    saveResult.Item3.Remark = errMsg;
+                                    Iservice.UpdateCheckDmcData(saveResult.Item3);
                                     return;
                                 }
                                 var dmcValue = dmc.DMCResult;
@@ -1033,14 +1033,14 @@ namespace OffLineStation
                                 {
                                     continue;
                                 }
-                                isOffLine.Item3.AllDMC = "NOK";
+                                saveResult.Item3.AllDMC = "NOK";
                                 errMsg = $"[{dmc.DMCResult}] can not match all tadgetDMC  on AFO [{afo.AFOStation}] and JobNo[{dmc.JobNo}]";
-                                isOffLine.Item3.Remark = errMsg;
-                                Iservice.UpdateCheckDmcData(isOffLine.Item3);
+                                saveResult.Item3.Remark = errMsg;
+                                Iservice.UpdateCheckDmcData(saveResult.Item3);
                                 return; ;
                             }
-                            isOffLine.Item3.AllDMC = "OK";
-                            Iservice.UpdateCheckDmcData(isOffLine.Item3);
+                            saveResult.Item3.AllDMC = "OK";
+                            Iservice.UpdateCheckDmcData(saveResult.Item3);
                         }
                         else
                         {
@@ -1204,8 +1204,8 @@ namespace OffLineStation
                 // 34 bytes at 402.
                 SortNr = Encoding.Default.GetString(barSn);
 
-                byte[] barCode = GetBytesByLength(values, 50, 9);
-                engineNumber = Encoding.Default.GetString(barCode).Replace("\0", "").Trim();
+                byte[] barEngineNumber = GetBytesByLength(values, 50, 9);
+                engineNumber = Encoding.Default.GetString(barEngineNumber).Replace("\0", "").Trim();
 
                 WriteInfoLog($"engineNumber[{engineNumber}]\r\nevent log time：[{DateTime.Now:yyyy/MM/dd HH:mm:ss}]", 1, true);
                 string orderNo = "";
@@ -1409,9 +1409,9 @@ namespace OffLineStation
             // The AFO status block starts at 12800 with 18 bytes per AFO. The operator/time block
             // starts at 26654 with 40 bytes per AFO. Both are indexed by AFOID - 1.
             int AfoBlockStart = 12800;
-            int JobBlockStart = 26654;
-            int tempOffset1 = AfoBlockStart;
-            int tempOffset2 = JobBlockStart;
+            int OperatorBlockStart = 26654;
+            int statusOffset = AfoBlockStart;
+            int operatorOffset = OperatorBlockStart;
             foreach (var afo in afos)
             {
 
@@ -1427,7 +1427,7 @@ namespace OffLineStation
                     afo.AfoJobStatus = new List<bool>();
 
                     // For example, AFOID 3 has its status byte at 12800 + 2*18 = 12836.
-                    tempOffset1 = AfoBlockStart + (afo.AFOID - 1) * 18;
+                    statusOffset = AfoBlockStart + (afo.AFOID - 1) * 18;
                     // AFOs with no active job (OperationType > 0) in the work data are skipped
                     // entirely. This is why lstStationData must already be filled for the same
                     // buffer.
@@ -1439,12 +1439,12 @@ namespace OffLineStation
 
                     // In the 40-byte record, the operator id is 20 bytes at +0, the completion
                     // time is 14 characters at +24, and the cycle time is a 16-bit value at +38.
-                    tempOffset2 = JobBlockStart + (afo.AFOID - 1) * 40;
+                    operatorOffset = OperatorBlockStart + (afo.AFOID - 1) * 40;
 
 
-                    string strOperatorID = GetStringFromByte(values, tempOffset2, 20);
-                    string completedTimeText = GetStringFromByte(values, tempOffset2 + 24, 14);
-                    int cycleTime = GetIntFromByte(values, tempOffset2 + 38);
+                    string strOperatorID = GetStringFromByte(values, operatorOffset, 20);
+                    string completedTimeText = GetStringFromByte(values, operatorOffset + 24, 14);
+                    int cycleTime = GetIntFromByte(values, operatorOffset + 38);
 
                     string strDate = string.Empty;
                     if (completedTimeText != null)
@@ -1459,7 +1459,7 @@ namespace OffLineStation
 
                     tblRecAfoStatusData tblRecAfoStatusData = new tblRecAfoStatusData();
 
-                    byte bytAfoStatus = GetBytesByLength(values, tempOffset1, 1)[0];
+                    byte bytAfoStatus = GetBytesByLength(values, statusOffset, 1)[0];
 
                     // Bits 0 to 3 of a status byte are OK, NOK, OK-set and NOK-set. The same
                     // layout is used for the AFO byte and for each job byte.
@@ -1473,7 +1473,7 @@ namespace OffLineStation
 
                     tblRecAfoStatusData.CompletedTime = currTime;
 
-                    tblRecAfoStatusData.Offset = tempOffset1;
+                    tblRecAfoStatusData.Offset = statusOffset;
                     tblRecAfoStatusData.OperatorID = strOperatorID.Replace("\0", "");
                     tblRecAfoStatusData.CycleTime = cycleTime;
                     tblRecAfoStatusData.AfoId = afo.AFOID;
@@ -1484,25 +1484,24 @@ namespace OffLineStation
 
 
                     lstRecAfoStationDatas.Add(tblRecAfoStatusData);
-                    List<tblRecJobStatusData> tbls = new List<tblRecJobStatusData>();
                     for (int i = 1; i <= 8; i++)
                     {
                         var job = jobDatas.Find(w => w.JobNo == i);
                         // Job status bytes follow the AFO byte every 2 bytes: job 1 at +2 up to
                         // job 8 at +16. The offset advances before the null check, so missing jobs
                         // still consume their slot.
-                        tempOffset1 = tempOffset1 + 2;
+                        statusOffset = statusOffset + 2;
                         if (job is null)
                         {
                             continue;
                         }
-                        bytAfoStatus = GetBytesByLength(values, tempOffset1, 1)[0];
+                        bytAfoStatus = GetBytesByLength(values, statusOffset, 1)[0];
                         bOK = plc.ByteToBool(bytAfoStatus, 0);
                         bNOK = plc.ByteToBool(bytAfoStatus, 1);
                         bOKset = plc.ByteToBool(bytAfoStatus, 2);
                         bNOKset = plc.ByteToBool(bytAfoStatus, 3);
                         tblRecJobStatusData tblRecJobStatusData = new tblRecJobStatusData();
-                        tblRecJobStatusData.Offset = tempOffset1;
+                        tblRecJobStatusData.Offset = statusOffset;
                         tblRecJobStatusData.JobNo = i;
                         tblRecJobStatusData.OK = bOK;
                         tblRecJobStatusData.NOK = bNOK;
@@ -1511,7 +1510,6 @@ namespace OffLineStation
 
                         tblRecJobStatusData.AfoId = tblRecAfoStatusData.AfoId;
 
-                        tbls.Add(tblRecJobStatusData);
                         lstJobStatusData.Add(tblRecJobStatusData);
 
                     }
@@ -1529,7 +1527,7 @@ namespace OffLineStation
                     {
                         errorByte = 35;
                     }
-                    WriteErrorLog($"Collcet tblRecAfoStatusData Data error,offset[{tempOffset1}] :"
+                    WriteErrorLog($"Collcet tblRecAfoStatusData Data error,offset[{statusOffset}] :"
                         + $"【{ex.StackTrace}】【{ex.Message}】\r\nevent log time：[{DateTime.Now:yyyy/MM/dd HH:mm:ss}]", 2, false);
                 }
 
@@ -2608,11 +2606,11 @@ namespace OffLineStation
                 // chunk.
                 byte[] barSn = GetBytesByLength(lstArr[0], 50, 10);
                 SortNr = Encoding.Default.GetString(barSn).Trim().Replace("\0", "");
-                var unLoadtData = recObjects.UnLoadingTimestamp.Value;
+                var unloadTime = recObjects.UnLoadingTimestamp.Value;
 
                 string path = string.Empty;
                 string fileName = SortNr;
-                var No = fileName + "-" + unLoadtData.ToString("yyyy-MM-dd HHmmss");
+                var fileTitle = fileName + "-" + unloadTime.ToString("yyyy-MM-dd HHmmss");
                 string folderName = string.Empty;
 
                 string year = DateTime.Now.Year.ToString();
@@ -2657,7 +2655,7 @@ namespace OffLineStation
                     }
                 }
 
-                path = folderName + "\\" + No + ".txt";
+                path = folderName + "\\" + fileTitle + ".txt";
 
                 byte[] vs = Encoding.ASCII.GetBytes(s.ToString());
 
@@ -2903,11 +2901,11 @@ namespace OffLineStation
                 string SortNr = string.Empty;
                 byte[] barSn = GetBytesByLength(lstArr[0], 50, 10);
                 SortNr = Encoding.Default.GetString(barSn).Trim().Replace("\0", "");
-                var unLoadtData = recObjects.UnLoadingTimestamp.Value;
+                var unloadTime = recObjects.UnLoadingTimestamp.Value;
 
                 string path = string.Empty;
                 string fileName = SortNr;
-                var No = fileName + "-" + unLoadtData.ToString("yyyy-MM-dd HHmmss");
+                var fileTitle = fileName + "-" + unloadTime.ToString("yyyy-MM-dd HHmmss");
                 string folderName = string.Empty;
 
                 string year = DateTime.Now.Year.ToString();
@@ -2937,7 +2935,7 @@ namespace OffLineStation
                         folderName = strRootPath + "\\NotHotTest\\MobyFail";
                     }
                 }
-                path = folderName + "\\" + No + ".txt";
+                path = folderName + "\\" + fileTitle + ".txt";
 
                 if (!Directory.Exists(folderName))
                 {
