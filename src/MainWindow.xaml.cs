@@ -994,8 +994,7 @@ namespace OffLineStation
                                 {
                                     var afo = afos.FirstOrDefault(w => w.AFOID == targetDmc.AfoId);
                                     saveResult.Item3.AllDMC = "NOK";
-                                    string DmcErrorMsg = $" can not find DMCData from AFO [{afo.AFOStation}] and JobNo[{targetDmc.JobNo}]";
-                                    saveResult.Item3.Remark = DmcErrorMsg;
+                                    saveResult.Item3.Remark = $" can not find DMCData from AFO [{afo.AFOStation}] and JobNo[{targetDmc.JobNo}]";
                                     Iservice.UpdateCheckDmcData(saveResult.Item3);
                                     // A DMC mismatch marks this object NOK and ends the whole
                                     // restore run, so later files in the folder wait for the next
@@ -1037,7 +1036,7 @@ namespace OffLineStation
                                 errMsg = $"[{dmc.DMCResult}] can not match all tadgetDMC  on AFO [{afo.AFOStation}] and JobNo[{dmc.JobNo}]";
                                 saveResult.Item3.Remark = errMsg;
                                 Iservice.UpdateCheckDmcData(saveResult.Item3);
-                                return; ;
+                                return;
                             }
                             saveResult.Item3.AllDMC = "OK";
                             Iservice.UpdateCheckDmcData(saveResult.Item3);
@@ -1712,7 +1711,7 @@ namespace OffLineStation
                         // Job slot offset is 512 + AFO index*96 + job index*12. For example, the
                         // 3rd AFO's 4th job is 512 + 192 + 36 = 740.
                         oneBlockOffset = operatingOffset + i * 96 + j * 12;
-                        opValue = GetBytesByLength(values, oneBlockOffset + 2, 1)[0]; ;
+                        opValue = GetBytesByLength(values, oneBlockOffset + 2, 1)[0];
                         textIdentifier = GetIntFromByte(values, oneBlockOffset);
 
                         // A slot with operation type 0 and text id 0 is treated as unused and
@@ -1851,7 +1850,7 @@ namespace OffLineStation
                     operationType = GetBytesByLength(values, oneBlockOffset, 1)[0];
                     repairTimeInStation = GetBytesByLength(values, oneBlockOffset + 5, 1)[0];
                     repairTimeInRepairCenter = GetBytesByLength(values, oneBlockOffset + 6, 1)[0];
-                    scanCounter = GetBytesByLength(values, oneBlockOffset + 7, 1)[0]; ;
+                    scanCounter = GetBytesByLength(values, oneBlockOffset + 7, 1)[0];
                     var DMCResult = GetStringFromByte(values, oneBlockOffset + 8, 46);
                     // Only operation type 3 records count as DMC scans, and records with AFO 0 are
                     // dropped below as empty slots.
@@ -2098,7 +2097,7 @@ namespace OffLineStation
             }
 
             byte JobNo = values[qualityAdress + 3];
-            int TextIdentifier = GetIntFromByte(values, qualityAdress + 4); ;
+            int TextIdentifier = GetIntFromByte(values, qualityAdress + 4);
             byte AfoId = values[qualityAdress + 6];
             byte RepairTimesInStation = values[qualityAdress + 7];
             byte RepairTimesInRepairCenter = values[qualityAdress + 8];
@@ -2154,7 +2153,7 @@ namespace OffLineStation
             }
 
             byte JobNo = values[qualityAdress + 3];
-            int TextIdentifier = GetIntFromByte(values, qualityAdress + 4); ;
+            int TextIdentifier = GetIntFromByte(values, qualityAdress + 4);
             byte AfoId = values[qualityAdress + 6];
             byte RepairTimesInStation = values[qualityAdress + 7];
             byte RepairTimesInRepairCenter = values[qualityAdress + 8];
@@ -2174,7 +2173,7 @@ namespace OffLineStation
             tblRecFrictionTestData.OperationType = OperatingId;
             tblRecFrictionTestData.TorqueBreakaway = TorqueBreakaway;
             tblRecFrictionTestData.AngleFinal = AngleFinal;
-            tblRecFrictionTestData.TorqueMin = TorqueMin; ;
+            tblRecFrictionTestData.TorqueMin = TorqueMin;
             tblRecFrictionTestData.TorqueActual = TorqueActual;
             tblRecFrictionTestData.TorqueMax = TorqueMax;
             tblRecFrictionTestData.Channel = Channel;
@@ -2215,7 +2214,7 @@ namespace OffLineStation
             }
 
             byte JobNo = values[qualityAdress + 3];
-            int TextIdentifier = GetIntFromByte(values, qualityAdress + 4); ;
+            int TextIdentifier = GetIntFromByte(values, qualityAdress + 4);
             byte AfoId = values[qualityAdress + 6];
             byte RepairTimesInStation = values[qualityAdress + 7];
             byte RepairTimesInRepairCenter = values[qualityAdress + 8];
@@ -2310,7 +2309,7 @@ namespace OffLineStation
 
 
             byte JobNo = values[qualityAdress + 3];
-            int TextIdentifier = GetIntFromByte(values, qualityAdress + 4); ;
+            int TextIdentifier = GetIntFromByte(values, qualityAdress + 4);
             byte AfoId = values[qualityAdress + 6];
             byte RepairTimesInStation = values[qualityAdress + 7];
             byte RepairTimesInRepairCenter = values[qualityAdress + 8];
@@ -2370,7 +2369,7 @@ namespace OffLineStation
             finishFlag = 0;
 
             byte JobNo = values[qualityAdress + 3];
-            int TextIdentifier = GetIntFromByte(values, qualityAdress + 4); ;
+            int TextIdentifier = GetIntFromByte(values, qualityAdress + 4);
             byte AfoId = values[qualityAdress + 6];
             byte RepairTimesInStation = values[qualityAdress + 7];
             byte RepairTimesInRepairCenter = values[qualityAdress + 8];
@@ -2595,8 +2594,7 @@ namespace OffLineStation
                 // depends on this exact layout to rebuild the buffer.
                 for (int i = 0; i < values.Length; i++)
                 {
-                    String s1 = i + "   " + values[i] + "\r\n";
-                    s.Append(s1);
+                    s.Append(i + "   " + values[i] + "\r\n");
                 }
 
                 //获取SN
@@ -2713,8 +2711,7 @@ namespace OffLineStation
                                 plc?.WriteBit(CalrilioTagStationPlc.TagAddr.orderComlete, 4, 5, false);
                                 plc?.WriteBit(CalrilioTagStationPlc.TagAddr.orderComlete, 4, 6, true);
                                 objData.AllDMC = "NOK";
-                                string DmcErrorMsg = $"Parts data is Empty";
-                                objData.Remark = DmcErrorMsg;
+                                objData.Remark = "Parts data is Empty";
                                 Iservice.UpdateCheckDmcData(objData);
                                 return;
                             }
@@ -2735,8 +2732,7 @@ namespace OffLineStation
                                     plc?.WriteBit(CalrilioTagStationPlc.TagAddr.orderComlete, 4, 5, false);
                                     plc?.WriteBit(CalrilioTagStationPlc.TagAddr.orderComlete, 4, 6, true);
                                     objData.AllDMC = "NOK";
-                                    string DmcErrorMsg = $" can not find DMCData from AFO [{afo.AFOStation}] and JobNo[{targetDmc.JobNo}]";
-                                    objData.Remark = DmcErrorMsg;
+                                    objData.Remark = $" can not find DMCData from AFO [{afo.AFOStation}] and JobNo[{targetDmc.JobNo}]";
                                     Iservice.UpdateCheckDmcData(objData);
                                     return;
                                 }
@@ -2788,7 +2784,7 @@ namespace OffLineStation
                                 {
                                     WriteInfoLog(" Update AllDMCCheck false:" + errReturn.Item2, 1, false);
                                 }
-                                return; ;
+                                return;
                             }
                             // All DMC results matched: bit 4.5 is set and 4.6 is cleared, the
                             // opposite of the NOK case.
@@ -2893,8 +2889,7 @@ namespace OffLineStation
                 StringBuilder s = new StringBuilder();
                 for (int i = 0; i < values.Length; i++)
                 {
-                    String s1 = i + "   " + values[i] + "\r\n";
-                    s.Append(s1);
+                    s.Append(i + "   " + values[i] + "\r\n");
                 }
 
                 //获取SN
