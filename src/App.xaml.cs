@@ -102,31 +102,10 @@ namespace OffLineStation
         /// <param name="e"></param>
         void Current_DispatcherUnhandledException(object sender, System.Windows.Threading.DispatcherUnhandledExceptionEventArgs e)
         {
-            if (_errorCount < 1)
-            {
-                if (e.Exception.InnerException != null)
-                {
-                    LogHelper.WriteErrorLog(this.GetType(), e.Exception.InnerException.StackTrace + "\r\n" + e.Exception.InnerException.Message);
-                }
-                else
-                {
-                    LogHelper.WriteErrorLog(this.GetType(), e.Exception.StackTrace + "\r\n" + e.Exception.Message);
-                }
-                _errorCount++;
-            }
-            else
-            {
-                if (e.Exception.InnerException != null)
-                {
-                    LogHelper.WriteErrorLog(this.GetType(), e.Exception.InnerException.StackTrace + "\r\n" + e.Exception.InnerException.Message);
-                    _errorCount++;
-                }
-                else
-                {
-                    LogHelper.WriteErrorLog(this.GetType(), e.Exception.StackTrace + "\r\n" + e.Exception.Message);
-                    _errorCount++;
-                }
-            }
+            // The inner exception is logged when there is one, otherwise the exception itself.
+            Exception exception = e.Exception.InnerException ?? e.Exception;
+            LogHelper.WriteErrorLog(this.GetType(), exception.StackTrace + "\r\n" + exception.Message);
+            _errorCount++;
             // Marking the exception handled keeps the application running after any UI-thread
             // error.
             e.Handled = true;

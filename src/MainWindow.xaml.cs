@@ -2864,18 +2864,16 @@ namespace OffLineStation
 
 
                 }
-                // Clearing readFinish allows the next collect request. The pallet-release signal
-                // clears it as well.
-                readFinish = false;
 
             }
             catch (Exception ex)
             {
-                readFinish = false;
                 WriteInfoLog(" Save TagData File Fail!" + ex.Message, 1, false);
             }
             finally
             {
+                // Clearing readFinish allows the next collect request, also after the early
+                // returns of a NOK DMC check. The pallet-release signal clears it as well.
                 readFinish = false;
             }
 
